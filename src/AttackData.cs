@@ -33,7 +33,8 @@ public enum OffsetType
 public enum AttackCountType
 {
     Range,
-    One
+    One,
+    AttackCount_AllMonster = Range
 }
 /// <summary>
 /// Bit flags: each value is one bit, so ToSelf | ToAllOpponent is 5 and targets both.

@@ -38,6 +38,7 @@ public enum GameCashType
 public enum GameMode
 {
     MainMission,
+    Mission = MainMission, Single = MainMission,
     Endless
 }
 

@@ -152,6 +152,7 @@ public class NewToast : MonoBehaviour {
                 break;
         }
     }
+}
     /// <summary>
     /// Display styles for a toast's entrance.
     /// </summary>
@@ -163,4 +164,3 @@ public class NewToast : MonoBehaviour {
         DIGITAL,
         SCROLL
     }
-}

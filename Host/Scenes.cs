@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using ZendaRa;
 using ZendaRa.StrategyGameKit;
 
@@ -14,6 +15,8 @@ namespace Host
         {
             GameObject uiRoot = new GameObject("UIRoot");
             uiRoot.AddComponent<Canvas>();
+            uiRoot.AddComponent<CanvasScaler>();
+            uiRoot.AddComponent<ScreenAdaptation>();
             uiRoot.tag = "UIRoot";
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
@@ -29,6 +32,16 @@ namespace Host
             GameObject manager = new GameObject("FightSceneManager");
             manager.AddComponent<StageSaveHeap>();
             manager.AddComponent<FightSceneManager>();
+            if (name == "FightScene_Test")
+            {
+                manager.GetComponent<FightSceneManager>().PointConfig = new PointConfig { MainPlayerPosition = new Vector3(-3, -1.96f, 0), MoveRangeX_Min = -20, MoveRangeX_Max = 20, FlyRangeY_Max = 5 };
+                manager.AddComponent<CharacterLoader>();
+                manager.AddComponent<KitStart>();
+                GameObject control = new GameObject("Control");
+                control.AddComponent<Canvas>();
+                new GameObject("LeftButton").AddComponent<LeftButtonControl>().transform.SetParent(control.transform, false);
+                new GameObject("RightButton").AddComponent<RightButtonControl>().transform.SetParent(control.transform, false);
+            }
         }
     }
 }

@@ -164,6 +164,10 @@ namespace Host
                 {
                     sb.Append("  alpha ").Append(Short(o.transform)).Append(": ").Append(Number(image.color.a)).Append('\n');
                 }
+                if (image != null && (o.name == "tip" || o.name == "dog" || o.name == "UI_Fire") && o.transform.parent != null && o.transform.parent.GetComponent<FightView>() != null)
+                {
+                    sb.Append("  ").Append(Short(o.transform)).Append(" at x ").Append(Number(o.transform.localPosition.x)).Append('\n');
+                }
                 Button button = o.GetComponent<Button>();
                 if (button != null && (!button.interactable || !button.enabled))
                 {
@@ -176,7 +180,9 @@ namespace Host
                     SkeletonAnimation animation = o.GetComponentInChildren<SkeletonAnimation>();
                     sb.Append("actor ").Append(o.name).Append(" (").Append(Number(o.transform.position.x))
                         .Append(", ").Append(Number(o.transform.position.y)).Append(")")
-                        .Append(animation != null ? " anim=" + animation.AnimationName : "").Append('\n');
+                        .Append(animation != null ? " anim=" + animation.AnimationName : "")
+                        .Append(string.Concat(o.GetComponentsInChildren<DG.Tweening.DOTweenAnimation>().Select(t => " " + t.name + "=" + Number(t.transform.localScale.x))))
+                        .Append('\n');
                 }
             }
             foreach (string drawn in Engine.GuiDrawn)

@@ -409,6 +409,7 @@ public class PlayerNew : MonoBehaviour
                                         // which posts GAME_WIN itself.
                                         stopTouch = true;
                                         StartCoroutine(WinAnimation());
+                                        return;
                                     }
                                 }
                             }

@@ -34,9 +34,24 @@ namespace UnityEngine.UI
         }
     }
 
+    // onValueChangedCall stands for the inspector's On Value Changed: a public method of this object's or a parent's components, called when value changes.
     public class Slider : Selectable
     {
-        public float value;
+        public string onValueChangedCall;
+        [SerializeField] float m_Value;
+
+        public virtual float value
+        {
+            get { return m_Value; }
+            set
+            {
+                if (m_Value == value) return;
+                m_Value = value;
+                for (Transform t = transform; t != null; t = t.parent)
+                    foreach (MonoBehaviour mb in t.GetComponents<MonoBehaviour>())
+                        mb.GetType().GetMethod(onValueChangedCall ?? "", Type.EmptyTypes)?.Invoke(mb, null);
+            }
+        }
     }
 
     public abstract class Graphic : UIBehaviour

@@ -19,6 +19,7 @@ namespace Tests
 
         public static Session Start(string scene = "HomeScene", string saveFolder = null)
         {
+            ZendaRa.HomeSceneManager.enterHomeSceneMode = ZendaRa.EnterHomeSceneMode.none;
             Session session = new Session(saveFolder ?? NewSaveFolder());
             session.Boot(scene);
             return session;

@@ -201,16 +201,10 @@ namespace ZendaRa
     /// <summary>
     /// Object pools by prefab path: idle objects wait inactive; ReturnObjectToPool puts one back.
     /// </summary>
-    public class ResourceManager : MonoBehaviour
+    public class ResourceManager : Singleton<ResourceManager>
     {
-        public static ResourceManager Instance;
         private Dictionary<string, List<GameObject>> pools = new Dictionary<string, List<GameObject>>();
         private Dictionary<GameObject, string> owners = new Dictionary<GameObject, string>();
-
-        void Awake()
-        {
-            Instance = this;
-        }
 
         public void ClearPool()
         {

@@ -305,6 +305,7 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            if (p == (object)up) return;
             Vector3 wp = position, wsc = lossyScale;
             Quaternion wr = rotation;
             bool was = go.activeInHierarchy;

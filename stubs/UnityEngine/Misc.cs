@@ -88,6 +88,7 @@ namespace UnityEngine
     }
 
     // Keys are (time, value) pairs, linear between them and clamped at the ends; a prefab writes them as [t0,v0,t1,v1,...].
+    [System.Serializable]
     public class AnimationCurve
     {
         internal float[] keys = new float[0];
@@ -143,7 +144,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        // The state last asked for with CrossFade (for the host's screen print).
+        // The state last asked for with CrossFade.
         internal string state;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }

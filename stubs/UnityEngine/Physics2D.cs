@@ -232,7 +232,8 @@ namespace UnityEngine
                     if (bodies[j] == (object)rb || Related(all[i], groups[i], all[j], groups[j])) continue;
                     all[i].Box(out Vector2 min, out Vector2 max);
                     all[j].Box(out Vector2 omin, out Vector2 omax);
-                    if (!Overlap(min, max, omin, omax, 0)) continue;
+                    // Lands only on a box it comes onto from above (its top below this box's middle), not on one met side by side.
+                    if (!Overlap(min, max, omin, omax, 0) || omax.y > (min.y + max.y) / 2) continue;
                     Transform t = rb.transform;
                     t.position = t.position + new Vector3(0, omax.y - min.y, 0);
                     rb.velocity = Vector2.zero;

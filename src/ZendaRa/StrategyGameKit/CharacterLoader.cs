@@ -147,7 +147,8 @@ namespace ZendaRa.StrategyGameKit
 			var cd = new CharacterData
 			{
 				Id = "Player",
-				resourceFileName = "Player"
+				resourceFileName = "Player",
+				selfType = CharacterType.Ground
 			};
 			return GenerateOneUnit(cd, TeamType.Player, new BornConfig(position));
 		}

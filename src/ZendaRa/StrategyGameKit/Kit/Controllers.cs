@@ -253,7 +253,8 @@ namespace ZendaRa.StrategyGameKit
 
     /// <summary>
     /// Decides every AIData.thinkTime seconds (or when Sense reports a change). A movement someone
-    /// else asked for (hit, death, buff...) is kept; the AI only picks among idle, ground and dodge.
+    /// else asked for (hit, death, buff...) or a dodge under way is kept; the AI picks idle or ground
+    /// (or a dodge) only from idle or ground.
     /// </summary>
     public class BaseAI : MonoBehaviour
     {
@@ -299,7 +300,7 @@ namespace ZendaRa.StrategyGameKit
         public virtual Movement Decide()
         {
             Movement next = character.NextMovement;
-            if (next != null && next != character.IdleMovement && next != character.GroundMovement && next != character.DodgeMovement)
+            if (next != null && next != character.IdleMovement && next != character.GroundMovement)
             {
                 return next;
             }

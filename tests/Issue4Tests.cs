@@ -149,8 +149,8 @@ namespace Tests
             Assert.Contains("text SettingView/bg1/MusicOnOrOff/off: \"music off\"", screen);
             Assert.Contains("music: none", screen);
             Assert.Equal(new[] { "UI_Click" }, AudioManager.Instance.Tones);
-            Assert.Contains("url https://play.google.com/store/apps/details?id=com.zendara.escape\n"
-                + "url market://details?id=com.zendara.escape\nurl mailto:developer@zendara.example", screen);
+            Assert.Contains("url https://play.google.com/store/apps/details?id=com.example.breakout\n"
+                + "url market://details?id=com.example.breakout\nurl mailto:developer@example.com", screen);
             Assert.Contains("event store: buy 9999 -> unpaid", screen);
             Assert.DoesNotContain("off SettingView/bg1/NoAds", screen);
             Assert.False(PluginManager.Instance.AdsDisable);

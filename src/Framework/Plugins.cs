@@ -83,7 +83,7 @@ namespace ZendaRa
 
     public static class Utility
     {
-        public const string StoreUrl = "https://play.google.com/store/apps/details?id=com.zendara.escape";
+        public const string StoreUrl = "https://play.google.com/store/apps/details?id=com.example.breakout";
 
         public static float DeviceAspect
         {
@@ -97,7 +97,7 @@ namespace ZendaRa
 
         public static void RateUs()
         {
-            Application.OpenURL("market://details?id=com.zendara.escape");
+            Application.OpenURL("market://details?id=com.example.breakout");
         }
 
         public static void SendEmail(string address)
@@ -153,7 +153,7 @@ namespace ZendaRa
 
     public class PluginManagerConfig
     {
-        public string developerEmail = "developer@zendara.example";
+        public string developerEmail = "developer@example.com";
     }
 
     /// <summary>

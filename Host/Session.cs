@@ -108,11 +108,6 @@ namespace Host
                 default:
                     return "unknown command " + words[0] + "\n";
             }
-            if (Engine.QuitRequested)
-            {
-                Ended = true;
-                return "the game quit\n";
-            }
             return "";
         }
 

@@ -12,7 +12,6 @@ public class AudioManager : MonoBehaviour
 {
     public static AudioManager Instance;
     public string CurrentMusic;
-    public AudioClip musicClip;
     public List<string> Tones = new List<string>();
     private string musicName;
 
@@ -45,14 +44,12 @@ public class AudioManager : MonoBehaviour
     public void PlayMusic(string musicName)
     {
         this.musicName = musicName;
-        musicClip = Resources.Load<AudioClip>("Audio/" + musicName);
         CurrentMusic = MusicStatus ? musicName : null;
     }
 
     public void StopMusic()
     {
         musicName = null;
-        musicClip = null;
         CurrentMusic = null;
     }
 
@@ -60,7 +57,6 @@ public class AudioManager : MonoBehaviour
     {
         if (SoundStatus)
         {
-            Resources.Load<AudioClip>("Audio/" + toneName);
             Tones.Add(toneName);
         }
     }
@@ -338,7 +334,7 @@ namespace ZendaRa
 
         public static void LogError(object message)
         {
-            Debug.Log("Error: " + message);
+            Debug.LogError(message);
         }
     }
 

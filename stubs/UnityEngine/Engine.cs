@@ -45,7 +45,6 @@ namespace UnityEngine
         public static event Action OnFrame;
         public static Action<string> SceneBuilder;
         public static List<string> GuiDrawn { get; } = new List<string>();
-        public static bool QuitRequested { get; internal set; }
         public static List<string> OpenedUrls { get; } = new List<string>();
         // Exceptions thrown by game code during messages, coroutines and invokes (Unity logs them and goes on).
         public static List<Exception> Errors { get; } = new List<Exception>();
@@ -74,7 +73,6 @@ namespace UnityEngine
             persistentPath = persistentDataPath;
             guiPresses.Clear();
             GuiDrawn.Clear();
-            QuitRequested = false;
             OpenedUrls.Clear();
             Errors.Clear();
             Time.Reset();

@@ -58,10 +58,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class AudioClip : Object
-    {
-    }
-
     public class TextAsset : Object
     {
         internal string content = "";

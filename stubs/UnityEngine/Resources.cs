@@ -453,17 +453,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Engine.persistentPath; } }
 
         public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); }
-
-        // Recorded for the host; every live behaviour gets OnApplicationQuit once.
-        public static void Quit()
-        {
-            if (Engine.QuitRequested) return;
-            Engine.QuitRequested = true;
-            foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
-            {
-                if (mb.running && !mb.destroyed) Engine.Send(mb, "OnApplicationQuit");
-            }
-        }
     }
 }
 

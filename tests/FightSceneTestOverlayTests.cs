@@ -5,7 +5,7 @@ using ZendaRa.StrategyGameKit;
 
 namespace Tests
 {
-    public class Issue11Tests
+    public class FightSceneTestOverlayTests
     {
         [Fact]
         public void FightSceneTestStartsKitShowsOverlaySwitchesUIsAndRearmsPlayer()

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Stages 1006-1009: the sleeping guard, the walk and the dog.</summary>
-    public class Issue6Tests
+    public class SleepingGuardAndDogTests
     {
         // Opens chapter 2 with the given progress, then enters the stage as a player does.
         static Session EnterStage(string progress, string stageFrame, string saveFolder, string seed = "0")

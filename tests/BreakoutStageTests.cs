@@ -6,8 +6,8 @@ using ZendaRa;
 
 namespace Tests
 {
-    /// <summary>Issue 5: stages 1001-1005 - hold to break out while the guard is away; the stage timer.</summary>
-    public class Issue5Tests
+    /// <summary>stages 1001-1005 - hold to break out while the guard is away; the stage timer.</summary>
+    public class BreakoutStageTests
     {
         // Stage 1001 entered as a player does; the seed fixes the guard's waits, targets and the group's chance.
         static Session Enter(int seed, string save = null)

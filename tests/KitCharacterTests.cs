@@ -7,7 +7,7 @@ using ZendaRa.StrategyGameKit;
 
 namespace Tests
 {
-    public class Issue9Tests
+    public class KitCharacterTests
     {
         [Fact]
         public void StartSpawnsPlayerAndTwoMonstersThatWalkAndSwitchMovementsByTheirAI()

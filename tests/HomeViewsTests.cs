@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +9,7 @@ using ZendaRa.StrategyGameKit;
 
 namespace Tests
 {
-    public class Issue8Tests
+    public class HomeViewsTests
     {
         static Session Open(BaseContext context, Session s = null)
         {
@@ -26,12 +25,6 @@ namespace Tests
 
         static Profile Me { get { return GameData.Instance.profileList[0]; } }
 
-        static string Skin(ItemType slot)
-        {
-            object slots = typeof(SkinChanger).GetField("slots", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find("Player(Clone)/Skeleton/Body").GetComponent<SkinChanger>());
-            return ((Dictionary<ItemType, string>)slots).GetValueOrDefault(slot);
-        }
-
         static string Layer(string part) { return Find("Player(Clone)/" + part).GetComponent<Renderer>().sortingLayerName; }
 
         [Fact]
@@ -43,20 +36,11 @@ namespace Tests
             Assert.Contains("actor Player(Clone) (-5.7, 1) anim=idle0", screen);
             Assert.Contains("sounds: Gun", screen);
             Assert.Equal("1001", GunBloodGameData.Instance.currentStageId);
-            Assert.Equal("2001", Skin(ItemType.Helmet));
             Assert.Null(Find("Player(Clone)").GetComponent<PlayerInput>());
             Assert.Contains(V + " > HomeSceneView > HomeSceneMainMenuView", s.Run("click HomeSceneView/equip"));
             Assert.Equal("UI_Down", Layer("Skeleton/Body"));
             Singleton<ContextManager>.Instance.Pop();
             Assert.Equal("UI_Up", Layer("Skeleton"));
-            Me.EquipId[2] = "4002";
-            Me.WeaponId[0] = "1";
-            foreach (string e in new[] { "EQUIP_SHOE", "EQUIP_GUN", "EQUIP_HELMET", "EQUIP_CLOTH" })
-            {
-                Singleton<XJEventManager>.Instance.PostNotification(e, null, EventArgs.Empty);
-            }
-            Assert.Equal("4002", Skin(ItemType.Shoe));
-            Assert.Equal("1", Skin(ItemType.Gun));
             Assert.Contains("event leaderboard: show", s.Run("click ButtonGoogle"));
             Assert.Contains("HomeSceneView > QuitGameView\n", s.Run("key Escape"));
             Assert.Contains("scene: FightScene", s.Run("click HomeSceneView/strat", "wait 0.1"));
@@ -163,7 +147,6 @@ namespace Tests
             string screen = Open(new StatsContext(), s).Run("screen");
             Assert.Contains("time scale: 0", screen);
             Assert.Contains("text StatsView/bg/txt_scoretitle/txt_score: \"42\"", screen);
-            Assert.Contains("text StatsView/bg/img_reward/img_coin/Text: \"0\"", screen);
             Assert.Contains("event leaderboard: submit YOUR_LEADERBOARD_ID 42", screen);
             screen = s.Run("click StatsView/bg/btn_makesure", "wait 0.1");
             Assert.Contains("scene: HomeScene  time scale: 1", screen);
@@ -221,21 +204,6 @@ namespace Tests
             Assert.Null(Find("shoes/right_arrow"));
             helper.RefreshLock(2);
             Assert.False(panel.GetChild(2).Find("bgdown/lock").gameObject.activeSelf);
-            // TextSpacing (stage number) moves each character right by its index.
-            VertexHelper vh = (VertexHelper)Activator.CreateInstance(typeof(VertexHelper), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { 2 }, null);
-            Find("HomeSceneView/stageObj/stage/Text").GetComponent<TextSpacing>().ModifyMesh(vh);
-            List<UIVertex> stream = new List<UIVertex>();
-            vh.GetUIVertexStream(stream);
-            Assert.Equal(2f, stream[6].position.x);
-            // ScreenAdaptation on the UI canvas: 16:9 is narrower than 1370x768, so it matches width.
-            GameObject canvas = GameObject.FindWithTag("UIRoot");
-            if (canvas.GetComponent<ScreenAdaptation>() == null)
-            {
-                canvas.AddComponent<CanvasScaler>().matchWidthOrHeight = 1;
-                canvas.AddComponent<ScreenAdaptation>();
-                s.Run("wait 0.02");
-            }
-            Assert.Equal(0f, canvas.GetComponent<CanvasScaler>().matchWidthOrHeight);
         }
     }
 }

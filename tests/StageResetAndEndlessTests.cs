@@ -7,7 +7,7 @@ using ZendaRa.StrategyGameKit;
 
 namespace Tests
 {
-    public class Issue11KitTests
+    public class StageResetAndEndlessTests
     {
         [Fact]
         public void ResetPoolsTheOpponentsSpawnsTheNewStagesAndMovesProgressOnlyForward()
@@ -59,7 +59,7 @@ namespace Tests
             Assert.True(ids.Count > 16);
             Assert.Equal(new[] { "3003", "3013", "3003", "3013", "3003", "3013", "3003", "3013" }, ids.Skip(8).Take(8));
 
-            Issue10Tests.Hit(CharacterLoader.Instance.OpponentTeamList[0], "Head", "0");
+            KitHitsTests.Hit(CharacterLoader.Instance.OpponentTeamList[0], "Head", "0");
             session.Run("wait 0.1");
             Assert.Equal(1, GunBloodGameData.Instance.EndlessTotalFuck);
             Assert.Equal(1, PlayerPrefs.GetInt("HighScore", 0));

@@ -6,8 +6,8 @@ using ZendaRa;
 
 namespace Tests
 {
-    /// <summary>Issue 7: stage 1010, the run - jump, chasers, fades, win view or capture.</summary>
-    public class Issue7Tests
+    /// <summary>stage 1010, the run - jump, chasers, fades, win view or capture.</summary>
+    public class RunStageTests
     {
         // Progress 1010 saved, the chapter screen entered again, chapter 3 started.
         static Session StartRun()
@@ -29,7 +29,7 @@ namespace Tests
         static void WaitForDogBehind(Session session, float gap)
         {
             float halves = (Runner.GetComponent<BoxCollider2D>().size.x + Dog.GetComponent<BoxCollider2D>().size.x) * 0.45f;
-            while (Runner.transform.position.x - Dog.transform.position.x - halves > gap)
+            for (int i = 0; i < 20 * 60 && Runner.transform.position.x - Dog.transform.position.x - halves > gap; i++)
             {
                 session.Execute("wait 0.017");
             }
@@ -80,7 +80,7 @@ namespace Tests
             Assert.Equal(2f, Dog.moveSpeed);
 
             float top = 0;
-            while (Dog.transform.position.x < 4)
+            for (int i = 0; i < 10 * 60 && Dog.transform.position.x < 4; i++)
             {
                 session.Execute("wait 0.017");
                 top = System.Math.Max(top, Dog.transform.position.y);

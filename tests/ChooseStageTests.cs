@@ -9,8 +9,8 @@ using ZendaRa;
 
 namespace Tests
 {
-    /// <summary>Issue 3: choosing a chapter and a stage, starting the fight, Escape asks to quit.</summary>
-    public class Issue3Tests
+    /// <summary>choosing a chapter and a stage, starting the fight, Escape asks to quit.</summary>
+    public class ChooseStageTests
     {
         // The saved progress a player would have reached, then the chapter screen entered again.
         static void ReenterHome(Session session, string progress)

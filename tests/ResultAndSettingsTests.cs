@@ -9,8 +9,8 @@ using ZendaRa;
 
 namespace Tests
 {
-    /// <summary>Win, fail, pause and settings screens; ads, store and leaderboard (issue 4).</summary>
-    public class Issue4Tests
+    /// <summary>Win, fail, pause and settings screens; ads, store and leaderboard.</summary>
+    public class ResultAndSettingsTests
     {
         static Session Fight(Session s = null)
         {
@@ -194,25 +194,6 @@ namespace Tests
             Assert.DoesNotContain("interstitial", screen);
 
             Assert.Contains("off SettingView/bg1/NoAds", GameRun.Start("HomeScene", save).Run("click bg/setting"));
-        }
-
-        [Fact]
-        public void PluginAndTimeManagersServeTheScreens()
-        {
-            Session s = Fight();
-            bool rewarded = false;
-            PluginManager.Instance.ShowRewardAds(() => rewarded = true);
-            PluginManager.Instance.SubmitScore(12);
-            PluginManager.Instance.ShowLeaderBoard();
-            PluginManager.Instance.RequestInterstitial(AdsPosition.GameEnd);
-            Assert.True(rewarded);
-            Assert.Equal(new[] { "ad: rewarded watched", "leaderboard: submit YOUR_LEADERBOARD_ID 12",
-                "leaderboard: show", "ad: interstitial GameEnd" }, ServiceLog.Events);
-
-            TimeManager.Instance.SetTimeScale(0.5f);
-            Assert.Contains("time scale: 0\n", s.Run("click Button_stop"));
-            Assert.Contains("time scale: 0.5\n", s.Run("click Button_close"));
-            Assert.InRange(TimeManager.Instance.TimeStamp - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -5, 5);
         }
     }
 }

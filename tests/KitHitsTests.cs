@@ -6,7 +6,7 @@ using ZendaRa.StrategyGameKit;
 
 namespace Tests
 {
-    public class Issue10Tests
+    public class KitHitsTests
     {
         /// <summary>A hit as Attacks_Player makes it: a DamageBox_Warrior of the attacker, the struck collider's tag as the part.</summary>
         internal static void Hit(Character target, string part, string attackId, Character attacker = null)

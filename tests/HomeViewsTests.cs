@@ -37,10 +37,6 @@ namespace Tests
             Assert.Contains("sounds: Gun", screen);
             Assert.Equal("1001", GunBloodGameData.Instance.currentStageId);
             Assert.Null(Find("Player(Clone)").GetComponent<PlayerInput>());
-            Assert.Contains(V + " > HomeSceneView > HomeSceneMainMenuView", s.Run("click HomeSceneView/equip"));
-            Assert.Equal("UI_Down", Layer("Skeleton/Body"));
-            Singleton<ContextManager>.Instance.Pop();
-            Assert.Equal("UI_Up", Layer("Skeleton"));
             Assert.Contains("event leaderboard: show", s.Run("click ButtonGoogle"));
             Assert.Contains("HomeSceneView > QuitGameView\n", s.Run("key Escape"));
             Assert.Contains("scene: FightScene", s.Run("click HomeSceneView/strat", "wait 0.1"));
@@ -93,8 +89,7 @@ namespace Tests
             Assert.InRange(TimeManager.Instance.TimeStamp - PlayerPrefs.GetInt("stampKey"), 0, 2);
             Assert.Null(Find("HomeSceneView/freegold"));
             PlayerPrefs.SetInt("stampKey", TimeManager.Instance.TimeStamp - 301);
-            s.Run("click HomeSceneView/equip");
-            Singleton<ContextManager>.Instance.Pop();
+            s.Run("click HomeSceneView/equip", "click HomeSceneMainMenuView/back");
             Assert.NotNull(Find("HomeSceneView/freegold"));
         }
 
@@ -178,32 +173,46 @@ namespace Tests
             Assert.True(Find("Toast/BG").transform.localScale.x > 0.99f);
         }
 
-        [Fact]
-        public void ShoeCarouselTextSpacingAndScreenAdaptation()
+        static string WornShoe()
         {
-            Session s = Open(new HomeSceneContext());
-            s.Run("click HomeSceneView/equip");
-            GameObject shoes = Find("HomeSceneMainMenuView").transform.Find("shoes").gameObject;
-            shoes.SetActive(true);
-            ShoeScrollRectHelper helper = shoes.GetComponent<ShoeScrollRectHelper>();
-            int changes = 0;
-            helper.indexChangeDelegate = () => changes++;
-            helper.SetStartPosition(1);
-            helper.Init();
-            string screen = s.Run("wait 0.05");
+            string id;
+            Find("Player(Clone)/Skeleton/Body").GetComponent<SkinChanger>().slots.TryGetValue(ItemType.Shoe, out id);
+            return id;
+        }
+
+        [Fact]
+        public void EquipMenuCentresTheWornShoeEquipsOwnedShoesAndGoesBack()
+        {
+            string save = GameRun.NewSaveFolder();
+            Session s = Open(new HomeSceneContext(), GameRun.Start("HomeScene", save));
+            string screen = s.Run("click HomeSceneView/equip", "wait 0.05");
+            Assert.Contains(V + " > HomeSceneView > HomeSceneMainMenuView\n", screen);
             Assert.Contains("shoe_item(Clone)/name: \"Sandals\"", screen);
-            Transform panel = shoes.transform.Find("mask/Panel");
-            Assert.Equal(2f, panel.GetChild(1).localScale.x, 3);
+            Assert.Equal("UI_Down", Layer("Skeleton/Body"));
+            // No shoe worn yet: the first is centred.
+            Transform panel = Find("HomeSceneMainMenuView/shoes/mask/Panel").transform;
+            Assert.Equal(2f, panel.GetChild(0).localScale.x, 3);
             Assert.Equal("equip/shoe2", panel.GetChild(1).Find("bgdown/profile").GetComponent<Image>().sprite.name);
-            Assert.False(panel.GetChild(0).Find("bgdown/lock").gameObject.activeSelf);
+            Assert.False(panel.GetChild(1).Find("bgdown/lock").gameObject.activeSelf);
             Assert.True(panel.GetChild(2).Find("bgdown/lock").gameObject.activeSelf);
+            Assert.Null(WornShoe());
             s.Run("click shoes/right_arrow", "wait 2");
-            Assert.Equal(2, helper.CurrentIndex);
-            Assert.Equal(2, changes);
+            Assert.Equal(2f, panel.GetChild(1).localScale.x, 2);
+            Assert.Equal("4002", WornShoe());
+            // A locked shoe changes nothing.
+            s.Run("click shoes/right_arrow", "wait 2");
             Assert.Equal(2f, panel.GetChild(2).localScale.x, 2);
             Assert.Null(Find("shoes/right_arrow"));
-            helper.RefreshLock(2);
-            Assert.False(panel.GetChild(2).Find("bgdown/lock").gameObject.activeSelf);
+            Assert.Equal("4002", WornShoe());
+            screen = s.Run("click HomeSceneMainMenuView/back");
+            Assert.Contains(V + " > HomeSceneView\n", screen);
+            Assert.Contains(", UI_Click\nprogress", screen);
+            Assert.Equal("UI_Up", Layer("Skeleton"));
+            // Kept in the profile: the next visit wears it and centres on it.
+            Open(new HomeSceneContext(), GameRun.Start("HomeScene", save)).Run("click HomeSceneView/equip", "wait 0.05");
+            Assert.Equal("4002", Me.EquipId[2]);
+            Assert.Equal("4002", WornShoe());
+            Assert.Equal(2f, Find("HomeSceneMainMenuView/shoes/mask/Panel").transform.GetChild(1).localScale.x, 3);
         }
     }
 }

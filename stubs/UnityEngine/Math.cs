@@ -176,6 +176,7 @@ namespace UnityEngine
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
 
         public static float Clamp(float value, float min, float max)
         {

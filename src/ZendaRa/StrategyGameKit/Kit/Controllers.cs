@@ -354,7 +354,7 @@ namespace ZendaRa.StrategyGameKit
 
     public class SkinChanger : MonoBehaviour
     {
-        private Dictionary<ItemType, string> slots = new Dictionary<ItemType, string>();
+        public Dictionary<ItemType, string> slots = new Dictionary<ItemType, string>();
 
         public void ChangeSlotTexture(ItemType itemType, string id)
         {

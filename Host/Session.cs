@@ -170,7 +170,7 @@ namespace Host
                 }
                 if (o.GetComponent<PlayerNew>() != null || o.GetComponent<MonsterNew>() != null
                     || o.GetComponent<MonsterDog>() != null || o.GetComponent<MonsterTeam>() != null
-                    || o.GetComponent<Character>() != null)
+                    || o.GetComponent<Character>() != null || o.GetComponent<LightMove>() != null)
                 {
                     SkeletonAnimation animation = o.GetComponentInChildren<SkeletonAnimation>();
                     sb.Append("actor ").Append(o.name).Append(" (").Append(Number(o.transform.position.x))

@@ -92,12 +92,32 @@ namespace Tests
             Assert.Contains("anim=walk4", screen);
             Assert.DoesNotContain("UI_Fire", screen);
             session.Execute("hold");
-            screen = Until(session, "You escaped!", 12);
+            screen = Until(session, "PlayerNew(Clone) (9.5", 8);
+            Assert.Contains("actor light (9.5, -1.96)", screen);
+            screen = Until(session, "You escaped!", 6);
             Assert.Contains("text Toast(Clone)/BG/Text: \"You escaped!\"", screen);
             screen = session.Run("release", "wait 3.5");
             Assert.Contains("scene: HomeScene", screen);
             Assert.Contains("progress: 1008", screen);
             Assert.Contains("progress: 1008", ProgressAfterRestart(save));
+        }
+
+        [Fact]
+        public void LightCatchesThePlayerWalkingIntoItWhileItIsLow()
+        {
+            Session session = EnterStage("1007", "frameTwo", GameRun.NewSaveFolder());
+            string screen = session.Run("hold", "wait 10", "release");
+            Assert.Contains("actor light (9.5, -3.9)", screen);
+            Assert.Contains("PlayerNew(Clone) (7.9", screen);
+            Assert.Contains("actor light (9.5, -1.96)", Until(session, "light (9.5, -1.96)", 3));
+            Until(session, "light (9.5, -3.9)", 5);
+            session.Execute("hold");
+            screen = Until(session, "anim=player6", 2);
+            Assert.Contains("actor light (9.5, -3.9)", screen);
+            Assert.DoesNotContain("FailView", screen);
+            screen = session.Run("wait 1");
+            Assert.Contains("views: FightView > FailView", screen);
+            Assert.Contains("progress: 1007", screen);
         }
 
         [Fact]

@@ -57,6 +57,8 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
+        // Unity's default is true; here only the graphics a prefab marks catch presses.
+        public bool raycastTarget;
 
         public virtual void SetNativeSize()
         {

@@ -121,11 +121,17 @@ namespace Tests
             Assert.Contains("time scale: 0\nviews: FightView > Pause", paused);
             Assert.True(TimeManager.Instance.IsPaused);
             string timeBar = paused.Split('\n').First(l => l.Contains("timeBg/mask"));
-            Assert.Contains(timeBar, s.Run("wait 1"));
+            string progress = paused.Split('\n').First(l => l.Contains("ProgressBG/Progress")) + "\n";
+            // The pause view's background catches a press on the world under it.
+            string screen = s.Run("hold", "wait 5");
+            Assert.Contains(timeBar, screen);
+            Assert.Contains(progress, screen);
+            Assert.DoesNotContain("Toast", screen);
 
-            string screen = s.Run("click Button_close", "wait 0.1");
+            screen = s.Run("click Button_close", "wait 0.1");
             Assert.Contains("time scale: 1\nviews: FightView\n", screen);
             Assert.False(TimeManager.Instance.IsPaused);
+            Assert.DoesNotContain(progress, s.Run("hold", "wait 1"));
 
             FightSceneManager before = FightSceneManager.Instance;
             screen = s.Run("click Button_stop", "click Button_reFight", "wait 0.5");

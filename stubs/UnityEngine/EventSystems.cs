@@ -20,8 +20,13 @@ namespace UnityEngine.EventSystems
         // Without an EventSystem object in the scene a loose one answers.
         public static EventSystem current { get { return active ?? (active = new EventSystem()); } set { active = value; } }
 
-        // True during a Step in which the driver sent a UI event, and while the pointer is inside a UI object.
-        public bool IsPointerOverGameObject(int pointerId) { return Engine.overUI || Engine.hover != null; }
+        // True during a Step in which the driver sent a UI event, while the pointer is inside a UI object, and while it is
+        // down on the screen under an active graphic that catches raycasts (those the prefabs mark are full-screen backgrounds).
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return Engine.overUI || Engine.hover != null
+                || Input.touchCount > 0 && Engine.behaviours.Exists(b => b is UI.Graphic g && g.raycastTarget && g.isActiveAndEnabled);
+        }
     }
 
     public abstract class AbstractEventData

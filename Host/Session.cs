@@ -94,6 +94,11 @@ namespace Host
                     Engine.PressGUI(arg);
                     Engine.Step();
                     break;
+                case "slide":
+                    int space = arg.LastIndexOf(' ');
+                    Find(arg.Substring(0, space)).GetComponent<Slider>().value = float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture);
+                    Engine.Step();
+                    break;
                 case "seed":
                     UnityEngine.Random.InitState(int.Parse(arg));
                     break;

@@ -1,5 +1,4 @@
 using Host;
-using UnityEngine.UI;
 using Xunit;
 using ZendaRa.StrategyGameKit;
 
@@ -21,7 +20,9 @@ namespace Tests
             Assert.Contains("gui button: 切换UI", screen);
             Assert.DoesNotContain("gui button: 2 Shotgun", screen);
 
+            Character first = CharacterLoader.Instance.OpponentTeamList[0];
             screen = session.Run("hold", "wait 1", "release", "gui 切换UI", "wait 0.1");
+            Assert.True(first.Blood < first.MaxBlood);
             Assert.Contains("views: FightViewTest\n", screen);
             Assert.Contains("text FightViewTest/gun1: \"8/12   0.1\"", screen);
             Assert.Contains("text FightViewTest/gun2: \"30/30   0.0\"", screen);
@@ -33,9 +34,7 @@ namespace Tests
             Assert.Contains("text FightViewTest/gun1: \"6/6   0.0\"", screen);
             Assert.Contains("text FightViewTest/gun2: \"12/12   0.0\"", screen);
 
-            // Dragging the time-scale slider sets its value.
-            Session.Find("FightViewTest/timeScaleSlider").GetComponent<Slider>().value = 0.5f;
-            screen = session.Run("wait 0.1");
+            screen = session.Run("slide timeScaleSlider 0.5", "wait 0.1");
             Assert.Contains("time scale: 0.5", screen);
             Assert.Contains("text FightViewTest/timeScaleText: \"TimeMachine: x0.5\"", screen);
 

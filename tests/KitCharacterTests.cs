@@ -58,6 +58,9 @@ namespace Tests
             Assert.Same(player.RollingMovement, player.CurrentMovement);
             Assert.True(player.ContainsBuff(BuffType.Buff_Invincible));
             Assert.Contains("anim=before_rolling", screen);
+            KitHitsTests.Hit(player, "Body", "0", CharacterLoader.Instance.OpponentTeamList[0]);
+            Assert.Equal(200, player.Blood);
+            Assert.Same(player.RollingMovement, player.NextMovement);
             session.Run("up RightButton", "wait 0.4");
             Assert.False(player.ContainsBuff(BuffType.Buff_Invincible));
             Assert.Same(player.IdleMovement, player.CurrentMovement);

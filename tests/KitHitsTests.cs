@@ -29,14 +29,20 @@ namespace Tests
         }
 
         [Fact]
-        public void ArmHitCutsAStumpThatFliesAndOpensTheBloodPoint()
+        public void HitPlaysTheHitClipCutsALimbAndALegHitFallsForTheFallClip()
         {
             Session session = GameRun.Start("FightScene_Test");
             Monster monster = Opponent(session, 0);
             Hit(monster, "LeftArm_0", "0");
             Stump stump = Object.FindObjectOfType<Stump>();
             Vector3 cut = stump.transform.position;
-            string screen = session.Run("wait 0.5");
+            Assert.Matches("actor " + monster.name + " \\S+ \\S+ anim=HIT[01]\n", session.Run("wait 0.15"));
+            monster.SetBlood(monster.MaxBlood, false);
+            Hit(monster, "Body", "0");
+            session.Run("wait 0.15");
+            Assert.Same(monster.DamageMovement, monster.CurrentMovement);
+            string screen = session.Run("wait 0.2");
+            Assert.NotSame(monster.DamageMovement, monster.CurrentMovement);
             Assert.Equal(46, monster.Blood);
             Assert.Contains("fill " + monster.name + "/Canvas/HpBar: 0.46", screen);
             Assert.Equal("LeftArm_0", stump.tag);
@@ -46,14 +52,34 @@ namespace Tests
             Assert.True(monster.transform.Find("Skeleton/yao/shenti2/shneti1/LeftArmBloodPoint").gameObject.activeSelf);
             session.Run("wait 3");
             Assert.True(stump == null);
+
+            monster.SetBlood(monster.MaxBlood, false);
+            Hit(monster, "LeftLeg_1", "0");
+            Assert.Matches("actor " + monster.name + " \\S+ \\S+ anim=fall1\n", session.Run("wait 0.75"));
+            Assert.Same(monster.FallMovement, monster.CurrentMovement);
+            session.Run("wait 0.1");
+            Assert.Same(monster.GroundMovement, monster.CurrentMovement);
             Assert.Empty(Engine.Errors);
         }
 
         [Fact]
-        public void FreezeBuffHoldsTheMonsterAndEnds()
+        public void ShotgunBlastsUpTheMonsterWhichStandsUpAndASecondHitWhileFrozenHoldsIt()
         {
             Session session = GameRun.Start("FightScene_Test");
             Monster monster = Opponent(session, 1);
+            float ground = monster.transform.position.y;
+            Hit(monster, "Body", "2");
+            session.Run("wait 0.4");
+            Assert.Same(monster.BlastUpMovement, monster.CurrentMovement);
+            Assert.InRange(monster.transform.position.y - ground, 0.35f, 0.45f);
+            Assert.True(monster.ContainsBuff(BuffType.Buff_Freeze));
+            session.Run("wait 0.6");
+            Assert.Equal(ground, monster.transform.position.y);
+            Assert.Same(monster.StandUpMovement, monster.CurrentMovement);
+            float landed = monster.transform.position.x;
+            session.Run("wait 0.5");
+            Assert.True(monster.transform.position.x < landed - 2f);
+
             Hit(monster, "Body", "2");
             session.Run("wait 0.5");
             GameObject effect = Session.Find(monster.name + "/penxue");
@@ -76,9 +102,14 @@ namespace Tests
         {
             Session session = GameRun.Start("FightScene_Test");
             Monster monster = Opponent(session, 0);
+            Monster tough = (Monster)CharacterLoader.Instance.OpponentTeamList[1];
             Hit(monster, "Head", "0");
+            Hit(tough, "Head", "2");
             session.Run("wait 0.1");
             Assert.Equal(0, monster.Blood);
+            Assert.Equal(42, tough.Blood);
+            Assert.True(tough.IsDead);
+            Assert.Same(tough.DeathMovement, tough.CurrentMovement);
             Assert.True(monster.IsDead);
             Assert.Same(monster.DeathMovement, monster.CurrentMovement);
             Assert.DoesNotContain(monster, CharacterLoader.Instance.OpponentTeamList);

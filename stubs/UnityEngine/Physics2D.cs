@@ -265,6 +265,11 @@ namespace UnityEngine
             return hits.Count > 0 ? hits[0] : default(RaycastHit2D);
         }
 
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            return Cast(origin, direction, distance, layerMask).ToArray();
+        }
+
         public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance)
         {
             List<RaycastHit2D> hits = Cast(origin, direction, distance, ~(1 << 2));

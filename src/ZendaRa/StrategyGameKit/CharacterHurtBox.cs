@@ -48,6 +48,7 @@ namespace ZendaRa.StrategyGameKit
 		private bool rangeDamageBox;
 		public virtual void Damage(DamageInfo info)
 		{
+			if (character.ContainsBuff(BuffType.Buff_Invincible)) return;
 			damageInfo = info;
 			damageCauser = info.DamageBox.Character;
 			damageBoxData = info.DamageBox.DamageBoxData;

@@ -75,7 +75,10 @@ namespace ZendaRa.StrategyGameKit
         protected float MovementRunDelay { get; set; }
         protected Vector2 CurrentVelocity { get; set; }
 
-        public Movement NextMovement { get { return nextMovement; } set { nextMovement = value; } }
+        /// <summary>
+        /// Death, once asked for, wins over any movement asked for after it.
+        /// </summary>
+        public Movement NextMovement { get { return nextMovement; } set { if (nextMovement == null || nextMovement != DeathMovement) nextMovement = value; } }
         public Movement CurrentMovement { get { return activeMovement; } }
         public int FacingDirection { get { return facingDirection; } set { facingDirection = value; } }
         public float TimeScale { get { return timeScale; } }
@@ -258,8 +261,21 @@ namespace ZendaRa.StrategyGameKit
             }
         }
 
+        /// <summary>
+        /// Hands the hit to the damage movement (a hit during its hold restarts it) before the hurt box
+        /// and the listeners ask for other movements.
+        /// </summary>
         public void OnDamage(DamageInfo info, Vector2 hpChanged)
         {
+            if (DamageMovement != null)
+            {
+                CharacterHurtBox.Damage();
+                DamageMovement.DamageInfo = info;
+                if (activeMovement == DamageMovement && DamageMovement is DamageMovement_Common common)
+                {
+                    common.RepeatGainingControl();
+                }
+            }
             if (DamagedEvent != null)
             {
                 DamagedEvent(this, info, hpChanged);

@@ -175,7 +175,7 @@ namespace ZendaRa.StrategyGameKit
 
     /// <summary>
     /// Adds buffs as components of the target; a second buff of a type restarts the first. Freeze
-    /// and dizzy hand the target to their movements.
+    /// and dizzy hand the target to their movements (a freeze leaves a blast-up asked for by the same hit).
     /// </summary>
     public class BuffSystem
     {
@@ -200,7 +200,7 @@ namespace ZendaRa.StrategyGameKit
                 target.BuffList.Add(buff);
             }
             buff.Begin(buffInfo, target);
-            if (buffType == BuffType.Buff_Freeze && target.Freezemovement != null)
+            if (buffType == BuffType.Buff_Freeze && target.Freezemovement != null && !(target.NextMovement is BlastUpMovement))
             {
                 target.NextMovement = target.Freezemovement;
             }

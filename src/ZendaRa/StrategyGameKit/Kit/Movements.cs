@@ -69,12 +69,11 @@ namespace ZendaRa.StrategyGameKit
     }
 
     /// <summary>
-    /// Thrown up at BlastVelocityRemain (units a second), falling back to the launch height.
+    /// Thrown up at BlastVelocityRemain (units a second) from Monster.StartBlastUp's height; on landing
+    /// there Monster.FinishBlastUp ends it and the unit stands up.
     /// </summary>
     public class BlastUpMovement : Movement
     {
-        private float baseY;
-
         public float BlastVelocityRemain { get; set; }
 
         public override AnimationState AnimationState
@@ -84,17 +83,19 @@ namespace ZendaRa.StrategyGameKit
 
         public override void GainingControl()
         {
-            baseY = transform.position.y;
+            ((Monster)character).StartBlastUp();
         }
 
         public override bool DoMove()
         {
+            Monster monster = (Monster)character;
             character.Translate(0f, BlastVelocityRemain * Time.deltaTime);
             BlastVelocityRemain -= 5f * Time.deltaTime;
-            if (BlastVelocityRemain < 0f && transform.position.y <= baseY)
+            if (BlastVelocityRemain < 0f && transform.position.y <= monster.BlastUp_baseY)
             {
-                transform.position = new Vector3(transform.position.x, baseY, transform.position.z);
-                character.NextMovement = character.IdleMovement;
+                transform.position = new Vector3(transform.position.x, monster.BlastUp_baseY, transform.position.z);
+                monster.FinishBlastUp();
+                character.NextMovement = character.StandUpMovement;
             }
             return true;
         }
@@ -236,7 +237,8 @@ namespace ZendaRa.StrategyGameKit
 
     /// <summary>
     /// One slot per weapon in profile "0" (AttackData rows keyed by weapon id). A shot spends one
-    /// round and casts a ray along the facing; an empty magazine hands over to AmmoMovement.
+    /// round and hits the first unit with a hurt box along the facing; an empty magazine hands over
+    /// to AmmoMovement.
     /// </summary>
     public class Attacks_Player : Attacks_Customized
     {
@@ -280,14 +282,17 @@ namespace ZendaRa.StrategyGameKit
             damageBox.DamageBoxData = AttackList[CurrentAttack].attackData.damageBoxData;
             damageBox.transform.position = transform.position + Vector3.up * 1f;
             damageBox.transform.rotation = Quaternion.Euler(0f, 0f, character.FacingDirection == 1 ? 0f : 180f);
-            RaycastHit2D hit = Physics2D.Raycast(damageBox.transform.position, new Vector2(character.FacingDirection, 0f), 30f, ~(1 << Layer.Player));
-            CharacterHurtBox hurtBox = hit.collider == null ? null : hit.collider.GetComponentInParent<CharacterHurtBox>();
-            if (hurtBox != null)
+            foreach (RaycastHit2D hit in Physics2D.RaycastAll(damageBox.transform.position, new Vector2(character.FacingDirection, 0f), 30f, ~(1 << Layer.Player)))
             {
-                DamageInfo info = new DamageInfo(damageBox, new Vector3(character.FacingDirection, 0f), null);
-                info.HurtPart = hit.collider.tag;
-                info.Collider2D = hit.collider;
-                hurtBox.Damage(info);
+                CharacterHurtBox hurtBox = hit.collider.GetComponentInParent<CharacterHurtBox>();
+                if (hurtBox != null)
+                {
+                    DamageInfo info = new DamageInfo(damageBox, new Vector3(character.FacingDirection, 0f), null);
+                    info.HurtPart = hit.collider.tag;
+                    info.Collider2D = hit.collider;
+                    hurtBox.Damage(info);
+                    break;
+                }
             }
         }
 

@@ -131,6 +131,54 @@ namespace Tests
         }
 
         [Fact]
+        public void AMonsterInRangeStrikesTheIdlePlayerWhoTakesNothingWhileRollingAndDiesOnceWithGameFail()
+        {
+            Session session = GameRun.Start("FightScene_Test");
+            Monster monster = Opponent(session, 0);
+            Hit(CharacterLoader.Instance.OpponentTeamList[1], "Head", "0");
+            Player player = GunBloodGameData.Instance.MainPlayer;
+            AI_Mx100 ai = monster.GetComponent<AI_Mx100>();
+            int fails = 0;
+            ZendaRa.Singleton<ZendaRa.XJEventManager>.Instance.AddListener("GAME_FAIL", (sender, e) => fails++);
+            string screen = "";
+            for (int i = 0; i < 100 && player.Blood == player.MaxBlood; i++)
+            {
+                screen = session.Run("wait 0.1");
+            }
+            // npc attack 10 against defence 20: 10 x (200 - 20) / 200 = 9
+            Assert.Equal(191, player.Blood);
+            Assert.Matches("actor " + monster.name + " \\S+ \\S+ anim=attack0\n", screen);
+            Assert.Matches("actor " + player.name + " \\S+ \\S+ anim=HIT[01]\n", screen);
+            Assert.IsType<DamageMovement_Player>(player.CurrentMovement);
+            session.Run("wait 0.25");
+            Assert.Same(monster.Attacks, monster.CurrentMovement);
+
+            for (int i = 0; i < 100 && (monster.Attacks.AttackList[0].CurrentCD > 0.15f || !ai.mainPlayerInAttackRange); i++)
+            {
+                session.Run("wait 0.05");
+            }
+            session.Run("enter RightButton", "up RightButton", "enter RightButton");
+            Assert.Same(player.RollingMovement, player.CurrentMovement);
+            session.Run("up RightButton", "wait 0.3");
+            Assert.True(monster.Attacks.AttackList[0].CurrentCD > 1f);
+            Assert.Equal(191, player.Blood);
+
+            player.SetBlood(5, false);
+            for (int i = 0; i < 100 && player.Blood > 0; i++)
+            {
+                session.Run("wait 0.1");
+            }
+            session.Run("wait 0.2");
+            Assert.IsType<DeathMovement_Player>(player.CurrentMovement);
+            Assert.Equal(1, fails);
+            Vector3 body = player.transform.position;
+            session.Run("wait 2");
+            Assert.Equal(1, fails);
+            Assert.Equal(body, player.transform.position);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void DamageRules()
         {
             Session session = GameRun.Start("FightScene_Test");

@@ -404,7 +404,8 @@ namespace ZendaRa.StrategyGameKit
 
 /// <summary>
 /// Walks at the main player; alert (IsWarning) within AIData.warningRange, stops within
-/// attackRange, and sometimes dodges while alert.
+/// attackRange and holds the action button there while the player lives, and sometimes dodges
+/// while alert.
 /// </summary>
 public class AI_Mx100 : BaseAI
 {
@@ -418,6 +419,7 @@ public class AI_Mx100 : BaseAI
         bool changed = IsWarning != distance < aiData.warningRange || mainPlayerInAttackRange != distance < aiData.attackRange;
         IsWarning = distance < aiData.warningRange;
         mainPlayerInAttackRange = distance < aiData.attackRange;
+        character.Input.ActionButton = mainPlayerInAttackRange && player.Blood > 0f ? ButtonState.HELD : ButtonState.NONE;
         return changed;
     }
 

@@ -112,6 +112,7 @@ namespace ZendaRa.StrategyGameKit
         public int ammo = 10;
         public float reloadTime = 1f;
         public float attack;
+        public float duration;
         public DamageBoxData damageBoxData = new DamageBoxData();
     }
 

@@ -176,11 +176,17 @@ namespace ZendaRa.StrategyGameKit
     }
 
     /// <summary>
-    /// Attack slots with cool-downs. An attack is wanted while the input's action button is down or
-    /// held and the current slot is cooled down; it lasts one frame.
+    /// Attack slots with cool-downs; a unit without slots of its own gets the AttackData row keyed by
+    /// its character id. An attack is wanted while the input's action button is down or held (a
+    /// monster's AI holds it while the player is in attack range) and the current slot is cooled
+    /// down; it holds control for its attackData.duration (0: one frame). An opponent's attack
+    /// strikes the main player's body.
     /// </summary>
     public class Attacks_Customized : Attacks
     {
+        private DamageBox_Warrior damageBox;
+        private float remain;
+
         public List<AttackUnit> AttackList { get; set; }
         public int CurrentAttack { get; set; }
 
@@ -189,6 +195,11 @@ namespace ZendaRa.StrategyGameKit
             if (AttackList == null)
             {
                 AttackList = new List<AttackUnit>();
+            }
+            AttackData attackData;
+            if (AttackList.Count == 0 && GameData.Instance.attackDataDictionary.TryGetValue(character.CharacterData.Id, out attackData))
+            {
+                AttackList.Add(new AttackUnit { attackData = attackData });
             }
             return base.Init(character);
         }
@@ -210,11 +221,41 @@ namespace ZendaRa.StrategyGameKit
         public override void GainingControl()
         {
             AttackList[CurrentAttack].CurrentCD = AttackList[CurrentAttack].attackData.cd;
+            remain = AttackList[CurrentAttack].attackData.duration;
+            character.NextMovement = this;
+            Player player = GunBloodGameData.Instance.MainPlayer;
+            if (character.TeamType == TeamType.Opponent && player != null)
+            {
+                Strike(player.ColliderController.ColliderBoxDictionary["Body"]);
+            }
+        }
+
+        /// <summary>
+        /// Hits the unit owning the collider with the slot's damage box, placed at the attacker's
+        /// chest and turned its way.
+        /// </summary>
+        protected void Strike(Collider2D collider)
+        {
+            if (damageBox == null)
+            {
+                GameObject box = new GameObject("DamageBox");
+                box.transform.SetParent(transform, false);
+                damageBox = box.AddComponent<DamageBox_Warrior>();
+                damageBox.character = character;
+            }
+            damageBox.DamageBoxData = AttackList[CurrentAttack].attackData.damageBoxData;
+            damageBox.transform.position = transform.position + Vector3.up * 1f;
+            damageBox.transform.rotation = Quaternion.Euler(0f, 0f, character.FacingDirection == 1 ? 0f : 180f);
+            DamageInfo info = new DamageInfo(damageBox, new Vector3(character.FacingDirection, 0f), null);
+            info.HurtPart = collider.tag;
+            info.Collider2D = collider;
+            collider.GetComponentInParent<CharacterHurtBox>().Damage(info);
         }
 
         public override bool DoMove()
         {
-            if (character.NextMovement == this || character.NextMovement == null)
+            remain -= Time.deltaTime;
+            if (remain <= 0f && (character.NextMovement == this || character.NextMovement == null))
             {
                 character.NextMovement = character.IdleMovement;
             }
@@ -242,8 +283,6 @@ namespace ZendaRa.StrategyGameKit
     /// </summary>
     public class Attacks_Player : Attacks_Customized
     {
-        private DamageBox_Warrior damageBox;
-
         public int[] CurrentAmmo { get; set; }
         public int[] AmmoMax { get; set; }
 
@@ -272,25 +311,11 @@ namespace ZendaRa.StrategyGameKit
         {
             base.GainingControl();
             CurrentAmmo[CurrentAttack]--;
-            if (damageBox == null)
+            foreach (RaycastHit2D hit in Physics2D.RaycastAll(transform.position + Vector3.up * 1f, new Vector2(character.FacingDirection, 0f), 30f, ~(1 << Layer.Player)))
             {
-                GameObject box = new GameObject("DamageBox");
-                box.transform.SetParent(transform, false);
-                damageBox = box.AddComponent<DamageBox_Warrior>();
-                damageBox.character = character;
-            }
-            damageBox.DamageBoxData = AttackList[CurrentAttack].attackData.damageBoxData;
-            damageBox.transform.position = transform.position + Vector3.up * 1f;
-            damageBox.transform.rotation = Quaternion.Euler(0f, 0f, character.FacingDirection == 1 ? 0f : 180f);
-            foreach (RaycastHit2D hit in Physics2D.RaycastAll(damageBox.transform.position, new Vector2(character.FacingDirection, 0f), 30f, ~(1 << Layer.Player)))
-            {
-                CharacterHurtBox hurtBox = hit.collider.GetComponentInParent<CharacterHurtBox>();
-                if (hurtBox != null)
+                if (hit.collider.GetComponentInParent<CharacterHurtBox>() != null)
                 {
-                    DamageInfo info = new DamageInfo(damageBox, new Vector3(character.FacingDirection, 0f), null);
-                    info.HurtPart = hit.collider.tag;
-                    info.Collider2D = hit.collider;
-                    hurtBox.Damage(info);
+                    Strike(hit.collider);
                     break;
                 }
             }

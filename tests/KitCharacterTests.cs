@@ -67,5 +67,24 @@ namespace Tests
             Assert.True(player.transform.position.x - x > 2f);
             Assert.Empty(Engine.Errors);
         }
+
+        [Fact]
+        public void AReloadCutShortByAHitStartsAgainOnTheNextPress()
+        {
+            Session session = GameRun.Start("FightScene_Test");
+            session.Run("seed 1", "wait 0.2");
+            Player player = GunBloodGameData.Instance.MainPlayer;
+            Attacks_Player attacks = (Attacks_Player)player.Attacks;
+            attacks.CurrentAmmo[0] = 1;
+            session.Run("hold", "release", "wait 0.1");
+            Assert.Same(player.AmmoMovement, player.CurrentMovement);
+            KitHitsTests.Hit(player, "Body", "0", CharacterLoader.Instance.OpponentTeamList[0]);
+            session.Run("wait 2");
+            Assert.Equal(0, attacks.CurrentAmmo[0]);
+            session.Run("hold", "release", "wait 0.1");
+            Assert.Same(player.AmmoMovement, player.CurrentMovement);
+            session.Run("wait 1.5");
+            Assert.Equal(attacks.AmmoMax[0], attacks.CurrentAmmo[0]);
+        }
     }
 }

@@ -304,6 +304,12 @@ namespace ZendaRa.StrategyGameKit
 
         public override bool WantsAttack()
         {
+            if (CurrentAmmo[CurrentAttack] == 0 && base.WantsAttack())
+            {
+                // A reload cut short (by a hit) starts again on the next press.
+                character.NextMovement = ((Player)character).AmmoMovement;
+                return false;
+            }
             return CurrentAmmo[CurrentAttack] > 0 && base.WantsAttack();
         }
 

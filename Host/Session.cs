@@ -96,7 +96,12 @@ namespace Host
                     break;
                 case "slide":
                     int space = arg.LastIndexOf(' ');
-                    Find(arg.Substring(0, space)).GetComponent<Slider>().value = float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture);
+                    GameObject slider = space < 0 ? null : Find(arg.Substring(0, space));
+                    if (slider == null)
+                    {
+                        return "no active object " + arg + "\n";
+                    }
+                    slider.GetComponent<Slider>().value = float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture);
                     Engine.Step();
                     break;
                 case "seed":

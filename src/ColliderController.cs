@@ -203,12 +203,12 @@ public class ColliderController : MonoBehaviour
     {
         followBone = character.AnimationBridge.SkeletonAnimation[0].skeleton.FindBone(boneName);
         if (followBone == null) { throw new UnityException("Bone : " + boneName + " Not Found in " + character.AnimationBridge.SkeletonAnimation[0].name); }
-        StartCoroutine(FollowBone());
+        StartCoroutine("FollowBone");
     }
     public void FollowBone_End()
     {
 
-        StopCoroutine(FollowBone());
+        StopCoroutine("FollowBone");
     }
     IEnumerator FollowBone()
     {

@@ -19,11 +19,17 @@ public class DeadLikeHuman : MonoBehaviour
     /// </summary>
     public JointUnit[] jointUnit;
     JointAngleLimits2D jointAngleLimits2D;
+    JointAngleLimits2D[] originalLimits;
     private Character character;
     void Start()
     {
         character = GetComponentInParent<Character>();
         character.DeadEvent += OnCharacterDead;
+        originalLimits = new JointAngleLimits2D[jointUnit.Length];
+        for (int i = 0; i < jointUnit.Length; i++)
+        {
+            originalLimits[i] = jointUnit[i].joint.limits;
+        }
     }
 
     private void OnCharacterDead(object sender)
@@ -34,7 +40,9 @@ public class DeadLikeHuman : MonoBehaviour
         {
             for (int i = 0; i < jointUnit.Length; i++)
             {
-                jointAngleLimits2D = jointUnit[i].joint.limits;
+                // Starts from the limits kept at Start, so a pooled unit that dies this way again
+                // gets the same shift and not one more.
+                jointAngleLimits2D = originalLimits[i];
 
                 // Moving both limits by the same amount shifts the allowed range without changing
                 // its width, e.g. -30..30 with offset 20 becomes -10..50.

@@ -121,10 +121,10 @@ public class DeathMovement_Common : ZendaRa.StrategyGameKit.DeathMovement
                         if (DamageInfo != null)
                         {
                             damageBoxDirection = GameDataUtil.DegreeToDirection(DamageInfo.DamageBox.transform.rotation.eulerAngles.z);
-                            // The push follows the damage box rotation; strength scales x twice
-                            // and y once, x is randomised between 1 and 2, and the integer range
-                            // (1, 2) always yields 1, so y is doubled.
-                            character.ColliderController.AddForce(DamageInfo.Collider2D.tag, new Vector2(Random.Range(1f, 2f) * damageBoxDirection.x * DamageInfo.DamageBox.DamageBoxData.strength, 2f * Random.Range(1, 2) * damageBoxDirection.y) * DamageInfo.DamageBox.DamageBoxData.strength);
+                            // The push follows the damage box rotation and is scaled by strength;
+                            // x is randomised between 1 and 2, and the integer range (1, 2) always
+                            // yields 1, so y is doubled.
+                            character.ColliderController.AddForce(DamageInfo.Collider2D.tag, new Vector2(Random.Range(1f, 2f) * damageBoxDirection.x, 2f * Random.Range(1, 2) * damageBoxDirection.y) * DamageInfo.DamageBox.DamageBoxData.strength);
                         }
                     }
                     else
@@ -172,7 +172,7 @@ public class DeathMovement_Common : ZendaRa.StrategyGameKit.DeathMovement
 						if (DamageInfo != null)
 						{
 							damageBoxDirection = GameDataUtil.DegreeToDirection(DamageInfo.DamageBox.transform.rotation.eulerAngles.z);
-							character.ColliderController.AddForce(DamageInfo.Collider2D.tag, new Vector2(Random.Range(1f, 2f) * damageBoxDirection.x * DamageInfo.DamageBox.DamageBoxData.strength, 2f * Random.Range(1, 2) * damageBoxDirection.y) *  DamageInfo.DamageBox.DamageBoxData.strength);
+							character.ColliderController.AddForce(DamageInfo.Collider2D.tag, new Vector2(Random.Range(1f, 2f) * damageBoxDirection.x, 2f * Random.Range(1, 2) * damageBoxDirection.y) *  DamageInfo.DamageBox.DamageBoxData.strength);
 						}
 					}
 					else

@@ -303,9 +303,9 @@ public class FightSceneManager : MonoBehaviour
         GunBloodGameData.Instance.currentStageId = newStageId;
         GunBloodGameData.Instance.MainPlayer.NextMovement = GunBloodGameData.Instance.MainPlayer.IdleMovement;
         Singleton<XJEventManager>.Instance.PostNotification("STAGE_RESTART", this, EventArgs.Empty);
-        // Returning to the pool can raise deaths that remove from this same list, so count and
-        // index may shift during the loop.
-        for (int i = 0; i < CharacterLoader.Instance.OpponentTeamList.Count; i++)
+        // Returning to the pool can raise deaths that remove from this same list, so the loop
+        // runs from the end and a removal shifts no entry still to come.
+        for (int i = CharacterLoader.Instance.OpponentTeamList.Count - 1; i >= 0; i--)
         {
             CharacterLoader.Instance.OpponentTeamList[i].ReturnToPool();
         }

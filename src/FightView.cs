@@ -220,10 +220,12 @@ public class FightView : BaseView
             fireObj.SetActive(false);
         }
 
-        // True on every frame while both flags hold, so this can start one PushFail per frame.
+        // Both flags hold on every frame of the catch, so the dog flag is cleared to start one
+        // PushFail.
         if (GunBloodGameData.Instance.MainPlayerNew.isBreaking == true && dogComming == true)
         {
             StartCoroutine(PushFail());
+            dogComming = false;
         }
     }
 

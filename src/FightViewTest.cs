@@ -171,9 +171,12 @@ public class FightViewTest : BaseView
         {
             if (GUI.Button(buttonRect[i], GameData.Instance.weaponDataList[i].Id + " " + GameData.Instance.weaponDataList[i].gunName))
             {
-                // The old first weapon moves to slot 2 and the picked one takes slot 1, then
-                // attacks, shooting and stats are rebuilt.
-                GameData.Instance.profileDictionary["0"].WeaponId[1] = GameData.Instance.profileDictionary["0"].WeaponId[0];
+                // The old first weapon moves to slot 2, where the profile has one, and the picked
+                // one takes slot 1, then attacks, shooting and stats are rebuilt.
+                if (GameData.Instance.profileDictionary["0"].WeaponId.Length > 1)
+                {
+                    GameData.Instance.profileDictionary["0"].WeaponId[1] = GameData.Instance.profileDictionary["0"].WeaponId[0];
+                }
                 GameData.Instance.profileDictionary["0"].WeaponId[0] = GameData.Instance.weaponDataList[i].Id;
                 player.Attacks.Init(player);
                 player.ShootController.Init(player);

@@ -179,6 +179,7 @@ public class HomeSceneView : BaseView
         else
         {
             Destroy(characterObj);
+            skeletonUtilityBone = null;
             GetCharacter();
         }
     }
@@ -273,7 +274,7 @@ public class HomeSceneView : BaseView
         player.ShootController = characterObj.GetComponent<ShootController>();
         // Uses the gunId field, not gid.
         player.ShootController.InitForUI(player, gunId);
-        // Cached on first use; later calls reuse this bone.
+        // Cached on first use for each character; later calls reuse this bone.
         if (skeletonUtilityBone == null)
         {
             skeletonUtilityBone = player.ShootController.GunIK.GetComponent<SkeletonUtilityBone>();

@@ -43,14 +43,17 @@ public class MonsterDog : MonoBehaviour
             return;
         }
         transform.Translate(Vector3.right*moveSpeed*Time.deltaTime);
-        // Between local x -3 and -2 the dog slows to 0.5. Each frame in that band schedules
-        // another recoverSpeed after 3.8 seconds.
+        // Between local x -3 and -2 the dog slows to 0.5. The first frame in that band schedules
+        // one recoverSpeed after 3.8 seconds.
         if (transform.localPosition.x > -3)
         {
             if (transform.localPosition.x < -2)
             {
                 moveSpeed = 0.5f;
-                Invoke("recoverSpeed", 3.8f);
+                if (!IsInvoking("recoverSpeed"))
+                {
+                    Invoke("recoverSpeed", 3.8f);
+                }
             }
         }
 
@@ -104,8 +107,8 @@ public class MonsterDog : MonoBehaviour
     }
 
     /// <summary>
-    /// Contact only fails the run while succesOrFail is false. It stops the policeman and the
-    /// player first.
+    /// Contact only fails the run while succesOrFail is false. It stops the policeman, the player
+    /// and the dog itself first.
     /// </summary>
     private void OnCollisionEnter2D(Collision2D other)
     {
@@ -113,6 +116,9 @@ public class MonsterDog : MonoBehaviour
         {
             GunBloodGameData.Instance.policeman.moveSpeed = 0;
             GunBloodGameData.Instance.MainPlayerNew.speed = 0;
+            StopAllCoroutines();
+            CancelInvoke("recoverSpeed");
+            moveSpeed = 0;
             ani.loop = false;
             ani.AnimationName = "attack";
             StartCoroutine(PushFail());

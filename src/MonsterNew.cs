@@ -676,14 +676,17 @@ public class MonsterNew : MonoBehaviour
                         return;
                     }
                     transform.Translate(Vector3.right * moveSpeed * Time.deltaTime);
-                    // Between local x -3 and -2 the guard slows to 0.5. Each frame in that band
-                    // schedules another recoverSpeed, which restores 2 after 3.8 s.
+                    // Between local x -3 and -2 the guard slows to 0.5. The first frame in that
+                    // band schedules one recoverSpeed, which restores 2 after 3.8 s.
                     if(transform.localPosition.x>-3)
                     {
                         if (transform.localPosition.x<-2)
                         {
                             moveSpeed = 0.5f;
-                            Invoke("recoverSpeed", 3.8f);
+                            if (!IsInvoking("recoverSpeed"))
+                            {
+                                Invoke("recoverSpeed", 3.8f);
+                            }
                         }
 
                     }

@@ -49,6 +49,7 @@ public class PlayerNew : MonoBehaviour
     private Transform bPoint1;
     private Transform aPoint;
     private Transform aPoint1;
+    private bool isDogRestarted;
 
     private GameObject SmorkObj;
     private GameObject shadowObj;
@@ -547,6 +548,7 @@ public class PlayerNew : MonoBehaviour
                     // Near a b-point the screen fades in, a numbered text is shown and the police
                     // dog routine is stopped.
                     GunBloodGameData.Instance.policeDog.StopIEnumerator();
+                    isDogRestarted = false;
                 }
                 if (Vector3.Distance(transform.position, bPoint1.position) < 1f)
                 {
@@ -554,14 +556,19 @@ public class PlayerNew : MonoBehaviour
                     FightView.Instance.xjText.gameObject.SetActive(true);
                     FightView.Instance.xjText.Reset(11);
                     GunBloodGameData.Instance.policeDog.StopIEnumerator();
+                    isDogRestarted = false;
                 }
                 // Near either a-point the overlay fades out and the dog's random-time routine is
-                // started again.
+                // started again, once after each stop.
                 if (Vector3.Distance(transform.position, aPoint.position) < 1f || Vector3.Distance(transform.position, aPoint1.position) < 1f)
                 {
                     FightView.Instance.img.DOFade(0, 2);
                     FightView.Instance.xjText.gameObject.SetActive(false);
-                    StartCoroutine(GunBloodGameData.Instance.policeDog.RandomTime());
+                    if (!isDogRestarted)
+                    {
+                        isDogRestarted = true;
+                        StartCoroutine(GunBloodGameData.Instance.policeDog.RandomTime());
+                    }
                 }
                 if (Time.frameCount % 30 == 0 && GameData.Instance.stageDataDictionary[currentStageId].Distance > 0)
                 {

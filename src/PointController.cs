@@ -92,6 +92,7 @@ public class PointController : MonoBehaviour
 			var go = new GameObject(pointName);
 			go.transform.SetParent(pointsRoot);
 			go.transform.localPosition = Vector3.zero;
+			pointDictionary.Add(pointName, go.transform);
 			return go.transform;
 		}
 		else

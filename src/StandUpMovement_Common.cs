@@ -48,6 +48,7 @@ public class StandUpMovement_Common : StandUpMovement
 
 	public override bool LosingControl()
 	{
+        StopAllCoroutines();
         moveFront = false;
 		return false;
 	}
@@ -73,8 +74,8 @@ public class StandUpMovement_Common : StandUpMovement
 
     IEnumerator MoveFront()
     {
-        // The slide starts 0.45 seconds after gaining control; this coroutine is not stopped if
-        // control is lost first.
+        // The slide starts 0.45 seconds after gaining control; losing control first stops this
+        // coroutine.
         yield return Yielders.GetWaitForSeconds(0.45f);
         moveFront = true;
     }

@@ -215,7 +215,8 @@ namespace Spine.Unity
     {
         public enum Mode
         {
-            Follow
+            Follow,
+            Override
         }
 
         public Mode mode;

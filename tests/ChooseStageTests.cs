@@ -68,6 +68,11 @@ namespace Tests
             Assert.Contains("off ChooseStageView/bg/chapter1/frameTwo/one", screen);
             Assert.Contains("scene: HomeScene", session.Run("click chapter1/frameTwo/one", "wait 0.3"));
             Assert.Contains("views: ChooseChapterView\n", session.Run("click return"));
+            // Entered again, a stage click plays its tone once: the listeners of the first entry are gone.
+            session.Run("click chapter1frame/chapter1");
+            int tones = AudioManager.Instance.Tones.Count;
+            session.Run("click chapter1/frameOne/one");
+            Assert.Equal(tones + 1, AudioManager.Instance.Tones.Count);
 
             ReenterHome(session, "1006");
             screen = session.Run("click chapter2frame/chapter2");

@@ -42,5 +42,16 @@ namespace Tests
             Assert.Contains("views: FightViewTest > FightView", screen);
             Assert.DoesNotContain("FightViewTest/gun1", screen);
         }
+
+        [Fact]
+        public void AWeaponButtonArmsAPlayerWhoseProfileHoldsOneWeapon()
+        {
+            Session session = GameRun.Start("FightScene_Test");
+            GameData.Instance.profileDictionary["0"].WeaponId = new[] { "0" };
+            string screen = session.Run("seed 1", "wait 0.5", "gui 切换UI", "wait 0.1", "gui 2 Shotgun", "wait 0.1");
+            Assert.Equal(new[] { "2" }, GameData.Instance.profileDictionary["0"].WeaponId);
+            Assert.Contains("text FightViewTest/gun1: \"6/6   0.0\"", screen);
+            Assert.Empty(UnityEngine.Engine.Errors);
+        }
     }
 }

@@ -38,6 +38,11 @@ namespace Tests
             Assert.Equal("1001", GunBloodGameData.Instance.currentStageId);
             Assert.Null(Find("Player(Clone)").GetComponent<PlayerInput>());
             Assert.Contains("event leaderboard: show", s.Run("click ButtonGoogle"));
+            // Entered again later: the rebuilt preview's gun bone follows the animation too.
+            Singleton<ContextManager>.Instance.Pop();
+            s.Run("wait 0.05");
+            Open(new HomeSceneContext(), s);
+            Assert.Equal(Spine.Unity.SkeletonUtilityBone.Mode.Follow, Find("GunIK").GetComponent<Spine.Unity.SkeletonUtilityBone>().mode);
             Assert.Contains("HomeSceneView > QuitGameView\n", s.Run("key Escape"));
             Assert.Contains("scene: FightScene", s.Run("click HomeSceneView/strat", "wait 0.1"));
         }

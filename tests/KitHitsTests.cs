@@ -98,6 +98,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AHitWhileStandingUpHoldsPastTheStandUpClip()
+        {
+            Session session = GameRun.Start("FightScene_Test");
+            Monster monster = Opponent(session, 1);
+            Hit(monster, "Body", "2");
+            session.Run("wait 1");
+            Assert.Same(monster.StandUpMovement, monster.CurrentMovement);
+            // The stand-up clip ends 0.1 s after this hit, whose hold lasts 0.2 s.
+            session.Run("wait 0.75");
+            Hit(monster, "Body", "0");
+            session.Run("wait 0.15");
+            Assert.Same(monster.DamageMovement, monster.CurrentMovement);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void HeadCutKillsTheUnitLeavesItsTeamAndComesBackWholeFromThePool()
         {
             Session session = GameRun.Start("FightScene_Test");
@@ -105,7 +121,10 @@ namespace Tests
             Monster tough = (Monster)CharacterLoader.Instance.OpponentTeamList[1];
             Hit(monster, "Head", "0");
             Hit(tough, "Head", "2");
-            session.Run("wait 0.1");
+            session.Run("wait 0.02");
+            // The ragdoll push scales once by the box strength: 2 x (1..2), for one 0.02 s step.
+            Assert.InRange(tough.ColliderController.RigidBody2DArray.First(r => r.tag == "Head").velocity.x, 0.04f, 0.08f);
+            session.Run("wait 0.08");
             Assert.Equal(0, monster.Blood);
             Assert.Equal(42, tough.Blood);
             Assert.True(tough.IsDead);

@@ -10,12 +10,12 @@ namespace Tests
     public class RunStageTests
     {
         // Progress 1010 saved, the chapter screen entered again, chapter 3 started.
-        static Session StartRun()
+        static Session StartRun(string seed = "1")
         {
             Session session = GameRun.Start();
             GameData.Instance.profileList[0].MainMissionProgress = "1010";
             SceneManager.LoadScene("HomeScene");
-            session.Run("wait 0.1", "seed 1", "click chapter3frame/chapter3", "wait 0.1");
+            session.Run("wait 0.1", "seed " + seed, "click chapter3frame/chapter3", "wait 0.1");
             return session;
         }
 
@@ -94,7 +94,23 @@ namespace Tests
             Assert.Contains("anim=down", screen);
             Assert.Contains("text FightView/Text: \"Caught!\"", screen);
             Assert.Equal(0f, GunBloodGameData.Instance.policeman.moveSpeed);
+            float caughtAt = Dog.transform.position.x;
             Assert.Contains("views: FightView > FailView", session.Run("wait 2"));
+            Assert.Equal(caughtAt, Dog.transform.position.x);
+        }
+
+        [Fact]
+        public void TheAPointGivesTheDogOneDashDraw()
+        {
+            // Seed 2: the one draw after the a-point says no dash, so the dog keeps the runner's pace.
+            Session session = StartRun("2");
+            session.Run("tap", "wait 9.5");
+            for (int i = 0; i < 100; i++)
+            {
+                Assert.Equal(2f, Dog.moveSpeed);
+                session.Run("wait 0.1");
+            }
+            Assert.DoesNotContain("FailView", session.ScreenText());
         }
 
         [Fact]

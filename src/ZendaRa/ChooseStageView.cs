@@ -324,6 +324,16 @@ namespace ZendaRa
             base.OnExit(context);
             // Hiding the GameObject also fires OnDisable, which clears Instance.
             gameObject.SetActive(false);
+            // The stage listeners added by OnEnter go, so the next entry adds them once.
+            stage1Btn.onClick.RemoveAllListeners();
+            stage2Btn.onClick.RemoveAllListeners();
+            stage3Btn.onClick.RemoveAllListeners();
+            stage4Btn.onClick.RemoveAllListeners();
+            stage5Btn.onClick.RemoveAllListeners();
+            stage6Btn.onClick.RemoveAllListeners();
+            stage7Btn.onClick.RemoveAllListeners();
+            stage8Btn.onClick.RemoveAllListeners();
+            stage9Btn.onClick.RemoveAllListeners();
         }
 
         public override void OnPause(BaseContext context)

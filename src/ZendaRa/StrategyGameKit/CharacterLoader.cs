@@ -364,8 +364,8 @@ namespace ZendaRa.StrategyGameKit
 			{
 				// The standing line is chosen by exact float match on the born Y, so spawn configs
 				// must use these literal values; any other Y matches none of the five and the Init
-				// call is skipped.
-				if (bornConfig.BornPosition.y == -1.96f)
+				// call is skipped. A unit spawned without a born config stands on the Ground line.
+				if (bornConfig == null || bornConfig.BornPosition.y == -1.96f)
 				{
 					((Monster)current).Init(teamType, characterData, StandInGroundLine.Ground);
 				}

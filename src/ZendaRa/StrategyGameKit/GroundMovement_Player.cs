@@ -80,6 +80,7 @@ namespace ZendaRa.StrategyGameKit
         {
             // Moving toward the facing uses forward speed and turns the character; moving away
             // uses back speed and keeps the facing, so the player backpedals.
+            x = 0f;
             if (playerInput.HorizontalAxis > 0f)
             {
                 if (character.FacingDirection == 1)
@@ -111,8 +112,7 @@ namespace ZendaRa.StrategyGameKit
 
             // This state assumes the character is a Player; the cast throws for any other type.
             Player player = (Player)character;
-            // With no input x keeps the last frame's step, so the aim point keeps moving by that
-            // amount each frame.
+            // The aim point moves with this frame's step, and stays put with no input.
             player.ShootController.AimPoint += new Vector3(x, 0.0f, 0.0f);
             return base.DoMove();
         }

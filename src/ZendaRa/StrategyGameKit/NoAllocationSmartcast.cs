@@ -8,9 +8,9 @@ namespace ZendaRa.StrategyGameKit
 		protected IMob character;
 		public IMob Mob { get => character; set => character = value; }
 		/// <summary>
-		/// Setting Length stores the field, but reading always returns minFeetLength.
+		/// Reading Length gives the set length, and never less than minFeetLength.
 		/// </summary>
-		public override float Length { set => length = value; get => minFeetLength; }
+		public override float Length { set => length = value; get => Mathf.Max(length, minFeetLength); }
 
 		public override RaycastHit2D GetRaycastHit()
 		{
@@ -19,7 +19,7 @@ namespace ZendaRa.StrategyGameKit
 				return EmptyRaycastHit;
 			var rayStart = (Vector2)WorldPosition;
 			var rayDirection = (Vector2)(Transform.rotation * GetDirection());
-			// The cast length is 0.33 plus LookAhead.
+			// The cast length is Length (at least 0.33) plus LookAhead.
 			var rayLength = Length + LookAhead;
 			return Physics2D.Raycast(rayStart, rayDirection, rayLength, LayerMask);
 		}

@@ -91,11 +91,11 @@ public class ColliderController : MonoBehaviour
         }
         else return colliderBoxArray[0].gameObject.layer;
     }
-    public void SetAllLayerMask(int layerMask)
+    public void SetAllLayerMask(int layer)
     {
         for (int i = 0; i < colliderBoxArray.Length; i++)
         {
-            colliderBoxArray[i].gameObject.layer = layerMask;
+            colliderBoxArray[i].gameObject.layer = layer;
         }
     }
     public void TriggerAllCollider(bool isTrigger, string except)
@@ -154,10 +154,10 @@ public class ColliderController : MonoBehaviour
         Stump stmp = stump.gameObject.AddComponent<Stump>();
         stmp.Init();
         // The copy is destroyed 3 seconds after it is cut off.
-        DestoryMyself(stump);
+        DestroyAfterDelay(stump);
         return stmp;
     }
-    private void DestoryMyself(Transform tran)
+    private void DestroyAfterDelay(Transform tran)
     {
         Destroy(tran.gameObject, 3f);
     }

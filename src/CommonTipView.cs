@@ -9,7 +9,7 @@ using DG.Tweening;
 /// </summary>
 public class CommonTipView : BaseView
 {
-	private Text textKey;
+	private Text describeText;
 	private Text cancelText;
 	private Text confirmText;
 	private Button cancelBtn;
@@ -20,7 +20,7 @@ public class CommonTipView : BaseView
 		base.InitOnce(context);
 		// These paths must match the prefab hierarchy; a renamed child makes Find return null and
 		// InitOnce throw.
-		textKey = transform.Find("bg/bg/decribe").GetComponent<Text>();
+		describeText = transform.Find("bg/bg/decribe").GetComponent<Text>();
 		cancelBtn = transform.Find("bg/Button_cancel").GetComponent<Button>();
 		confirmBtn = transform.Find("bg/Button_confirm").GetComponent<Button>();
 		cancelText = transform.Find("bg/Button_cancel/Text (1)").GetComponent<Text>();
@@ -50,13 +50,13 @@ public class CommonTipView : BaseView
 		switch (LTLocalization.LanguageType)
 		{
 		case LanguageType.CN:
-			textKey.font =Resources.Load<Font>("fonts/汉仪粗圆简");
+			describeText.font =Resources.Load<Font>("fonts/汉仪粗圆简");
 			break;
 		case LanguageType.EN:
-			textKey.font = Resources.Load<Font>("fonts/Berlin Sans FB Demi");
+			describeText.font = Resources.Load<Font>("fonts/Berlin Sans FB Demi");
 			break;
 		}
-		textKey.text=LTLocalization.GetText(CommonTipContext.Instance.textKey);
+		describeText.text=LTLocalization.GetText(CommonTipContext.Instance.textKey);
 	}
 	public override void OnPause(BaseContext context)
 	{

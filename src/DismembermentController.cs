@@ -69,7 +69,7 @@ public class DismembermentController : MonoBehaviour
         character.DamagedEvent += OnHpChanged;
     }
 
-    void OnHpChanged(object sender, DamageInfo di,Vector2 vector)
+    void OnHpChanged(object sender, DamageInfo di,Vector2 hpChanged)
     {
         // Hits on the body or an Invincible part never cut off a limb.
         if (di.HurtPart == "Body" || di.HurtPart == "Invincible" || di.HurtPart == "Invincible1" || di.HurtPart == "Invincible2"

@@ -60,7 +60,7 @@ public class FightSceneManager : MonoBehaviour
     float x;
     Rect rect;
     PlayerNew pl;
-    MonsterNew obj;
+    MonsterNew policeman;
     MonsterDog dog;
     public GameObject zd;
     /// <summary>
@@ -85,12 +85,12 @@ public class FightSceneManager : MonoBehaviour
         }
    
     }
-    void LoadEventSuccess(LoadEvenetType obj)
+    void LoadEventSuccess(LoadEvenetType eventType)
     {
-        if (obj==LoadEvenetType.COMPLETE)
+        if (eventType==LoadEvenetType.COMPLETE)
         {
             Init();
-        }else if (obj==LoadEvenetType.NETWORK_TIMEOUT)
+        }else if (eventType==LoadEvenetType.NETWORK_TIMEOUT)
         {
         }
     }
@@ -181,11 +181,11 @@ public class FightSceneManager : MonoBehaviour
                     pl.transform.localPosition = new Vector3(-3, -1.5f, 0);
                     pl.Init();
                     GunBloodGameData.Instance.MainPlayerNew = pl;
-                    obj = Instantiate(policemanPrefab).GetComponent<MonsterNew>();
-                    obj.transform.localScale = Vector3.one*0.9f;
-                    obj.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
-                    obj.Init();
-                GunBloodGameData.Instance.policeman = obj;
+                    policeman = Instantiate(policemanPrefab).GetComponent<MonsterNew>();
+                    policeman.transform.localScale = Vector3.one*0.9f;
+                    policeman.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
+                    policeman.Init();
+                GunBloodGameData.Instance.policeman = policeman;
                 break;
             case "1":
 
@@ -201,11 +201,11 @@ public class FightSceneManager : MonoBehaviour
                     pl.GetComponent<BoxCollider2D>().size = new Vector2(pl.GetComponent<BoxCollider2D>().size.x, pl.GetComponent<BoxCollider2D>().size.y / 2);
                     GunBloodGameData.Instance.MainPlayerNew = pl;
                     pl.transform.Find("Shadow").gameObject.SetActive(true);
-                    obj = Instantiate(policemanPrefab).GetComponent<MonsterNew>();
-                    obj.transform.localScale = Vector3.one * 0.9f;
-                    obj.transform.localPosition = new Vector3(-1.5f, -3, 0);
-                    obj.Init();
-                    GunBloodGameData.Instance.policeman = obj;
+                    policeman = Instantiate(policemanPrefab).GetComponent<MonsterNew>();
+                    policeman.transform.localScale = Vector3.one * 0.9f;
+                    policeman.transform.localPosition = new Vector3(-1.5f, -3, 0);
+                    policeman.Init();
+                    GunBloodGameData.Instance.policeman = policeman;
                 }
                 else
                 {
@@ -229,11 +229,11 @@ public class FightSceneManager : MonoBehaviour
                 zd = Instantiate(zuaidangPrefab);
                 zd.transform.localScale = Vector3.one;
                 zd.transform.localPosition = new Vector3(-11.1f, -0.6f, 0);
-                obj = Instantiate(policemanPrefab).GetComponent<MonsterNew>();
-                obj.transform.localScale = Vector3.one * 0.9f;
-                obj.transform.localPosition = new Vector3(-15.1f, 0, 0);
-                 obj.Init();
-                GunBloodGameData.Instance.policeman = obj;
+                policeman = Instantiate(policemanPrefab).GetComponent<MonsterNew>();
+                policeman.transform.localScale = Vector3.one * 0.9f;
+                policeman.transform.localPosition = new Vector3(-15.1f, 0, 0);
+                 policeman.Init();
+                GunBloodGameData.Instance.policeman = policeman;
                 dog = Instantiate(policeDogPrefab).GetComponent<MonsterDog>();
                 dog.transform.localScale = Vector3.one*0.9f;
                 dog.transform.localPosition = new Vector3(-14.1f, 0, 0);

@@ -1,13 +1,13 @@
 /// <summary>
-/// Property attribute with an optional label, stored in heatFoods.
+/// Property attribute with an optional label, stored in displayName.
 /// </summary>
 public class FlagsEnumAttribute : UnityEngine.PropertyAttribute
 {
-    public string heatFoods;
+    public string displayName;
 
     public FlagsEnumAttribute(string label)
     {
-        heatFoods = label;
+        displayName = label;
     }
 
     public FlagsEnumAttribute() { }

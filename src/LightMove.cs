@@ -34,14 +34,14 @@ public class LightMove : MonoBehaviour {
     {
 
         // Pause at each end lasts between 2.1 and 3.1 seconds.
-        float random0 = Random.Range(2.1f, 3.1f);
-        yield return Yielders.GetWaitForSeconds(random0);
+        float pauseTime = Random.Range(2.1f, 3.1f);
+        yield return Yielders.GetWaitForSeconds(pauseTime);
         transform.DOLocalMoveY(upPosY, Mathf.Abs(downPosY - upPosY) / speed, false).SetEase(Ease.Linear).OnComplete(delegate () { StartCoroutine(MoveToUP()); });
     }
     IEnumerator MoveToUP()
     {
-        float random = Random.Range(2.1f, 3.1f);
-        yield return Yielders.GetWaitForSeconds(random);
+        float pauseTime = Random.Range(2.1f, 3.1f);
+        yield return Yielders.GetWaitForSeconds(pauseTime);
         transform.DOLocalMoveY(downPosY, Mathf.Abs(downPosY - upPosY) / speed, false).SetEase(Ease.Linear).OnComplete(delegate () { StartCoroutine(MoveToDown()); });
     }
     void OnCollisionEnter2D(Collision2D other)

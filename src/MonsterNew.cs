@@ -273,10 +273,10 @@ public class MonsterNew : MonoBehaviour
                                 // The guard hides while the group passes. MonsterTeam later
                                 // reactivates GunBloodGameData.policeman and calls its Init again.
                                 transform.gameObject.SetActive(false);
-                                GameObject gameObject = Resources.Load("Prefab/Character/Mx-100") as GameObject;
+                                GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
                                 // The prefab must carry a MonsterTeam component. If the load
                                 // fails, this line throws.
-                                MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)gameObject) as GameObject).GetComponent<MonsterTeam>();
+                                MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
                                 monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                                 monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                                 monsterTeam.Init();
@@ -322,8 +322,8 @@ public class MonsterNew : MonoBehaviour
                                     else
                                     {
                                         transform.gameObject.SetActive(false);
-                                        GameObject gameObject = Resources.Load("Prefab/Character/Mx-100") as GameObject;
-                                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)gameObject) as GameObject).GetComponent<MonsterTeam>();
+                                        GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
+                                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
                                         monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                                         monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                                         monsterTeam.Init();
@@ -383,8 +383,8 @@ public class MonsterNew : MonoBehaviour
                                     else
                                     {
                                         transform.gameObject.SetActive(false);
-                                        GameObject gameObject = Resources.Load("Prefab/Character/Mx-100") as GameObject;
-                                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)gameObject) as GameObject).GetComponent<MonsterTeam>();
+                                        GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
+                                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
                                         monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                                         monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                                         monsterTeam.Init();
@@ -447,8 +447,8 @@ public class MonsterNew : MonoBehaviour
                     else
                     {
                         transform.gameObject.SetActive(false);
-                        GameObject gameObject = Resources.Load("Prefab/Character/Mx-100") as GameObject;
-                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)gameObject) as GameObject).GetComponent<MonsterTeam>();
+                        GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
+                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
                         monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                         monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                         // This branch does not set playerTeam, unlike MoveOriginal.

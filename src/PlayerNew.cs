@@ -295,12 +295,12 @@ public class PlayerNew : MonoBehaviour
                                 // for float rounding on the last step.
                                 if (FightView.Instance.progress.fillAmount > 0.9999f)
                                 {
-                                    GameObject obj = Resources.Load("View/Common/Toast") as GameObject;
+                                    GameObject toastPrefab = Resources.Load("View/Common/Toast") as GameObject;
                                     // The toast is shown only while the scene manager's
                                     // succesOrFail flag is false.
                                     if (!FightSceneManager.Instance.succesOrFail)
                                     {
-                                        Instantiate(obj, UIRoot).GetComponent<NewToast>().Init("9");
+                                        Instantiate(toastPrefab, UIRoot).GetComponent<NewToast>().Init("9");
 
                                     }
                                     // Freezes the policeman before the win is posted: tweens
@@ -478,10 +478,10 @@ public class PlayerNew : MonoBehaviour
                                     FightView.Instance.progress.fillAmount = (float)currentProgress / GameData.Instance.stageDataDictionary[currentStageId].Progress;
                                     if (FightView.Instance.progress.fillAmount > 0.9999f)
                                     {
-                                        GameObject obj = Resources.Load("View/Common/Toast") as GameObject;
+                                        GameObject toastPrefab = Resources.Load("View/Common/Toast") as GameObject;
                                         if (!FightSceneManager.Instance.succesOrFail)
                                         {
-                                            Instantiate(obj, UIRoot).GetComponent<NewToast>().Init("9");
+                                            Instantiate(toastPrefab, UIRoot).GetComponent<NewToast>().Init("9");
 
                                         }
                                         stopTouch = true;
@@ -495,10 +495,10 @@ public class PlayerNew : MonoBehaviour
                                     FightView.Instance.progress.fillAmount = transform.position.x / GameData.Instance.stageDataDictionary[currentStageId].Distance;
                                     if (FightView.Instance.progress.fillAmount > 0.9999f)
                                     {
-                                        GameObject obj = Resources.Load("View/Common/Toast") as GameObject;
+                                        GameObject toastPrefab = Resources.Load("View/Common/Toast") as GameObject;
                                         if (!FightSceneManager.Instance.succesOrFail)
                                         {
-                                            Instantiate(obj, UIRoot).GetComponent<NewToast>().Init("9");
+                                            Instantiate(toastPrefab, UIRoot).GetComponent<NewToast>().Init("9");
 
                                         }
                                         stopTouch = true;
@@ -630,10 +630,10 @@ public class PlayerNew : MonoBehaviour
         sa.AnimationName = "walk2";
         // The move is in local space to the door point's local x and takes 7 seconds.
         transform.DOLocalMoveX(doorPoint.transform.localPosition.x, 7);
-        GameObject obj = Resources.Load("View/Common/Toast") as GameObject;
+        GameObject toastPrefab = Resources.Load("View/Common/Toast") as GameObject;
         if (!FightSceneManager.Instance.succesOrFail)
         {
-            Instantiate(obj, UIRoot).GetComponent<NewToast>().Init("9");
+            Instantiate(toastPrefab, UIRoot).GetComponent<NewToast>().Init("9");
         }
         yield return Yielders.GetWaitForSeconds(1);
         FightView.Instance.img.DOFade(1, 4);

@@ -35,25 +35,25 @@ public class QuitGameView : BaseView
         quitYesText = transform.Find("bg/confirm/Text").GetComponent<Text>();
         quitNoText = transform.Find("bg/cancel/Text").GetComponent<Text>();
 
-        GameObject child1 = transform.Find("bg/confirm/image").gameObject;
-        GameObject child2 = transform.Find("bg/cancel/image").gameObject;
-        GameObject chil3 = transform.Find("bg/title").gameObject;
+        GameObject confirmImage = transform.Find("bg/confirm/image").gameObject;
+        GameObject cancelImage = transform.Find("bg/cancel/image").gameObject;
+        GameObject titleImage = transform.Find("bg/title").gameObject;
         // Chinese shows the image title and buttons; every other language shows the localized text
         // instead.
         switch (LTLocalization.LanguageType)
         {
             case LanguageType.Chinese:
-                chil3.SetActive(true);
-                child1.SetActive(true);
-                child2.SetActive(true);
+                titleImage.SetActive(true);
+                confirmImage.SetActive(true);
+                cancelImage.SetActive(true);
                 describe.gameObject.SetActive(false);
                 quitYesText.gameObject.SetActive(false);
                 quitNoText.gameObject.SetActive(false);
                 break;
             default:
-                chil3.SetActive(false);
-                child1.SetActive(false);
-                child2.SetActive(false);
+                titleImage.SetActive(false);
+                confirmImage.SetActive(false);
+                cancelImage.SetActive(false);
                 describe.gameObject.SetActive(true);
                 quitYesText.gameObject.SetActive(true);
                 quitNoText.gameObject.SetActive(true);

@@ -35,7 +35,7 @@ public class ShoeScrollRectHelper : MonoBehaviour, IBeginDragHandler, IEndDragHa
     [HideInInspector]
     bool scrollDisable;
     float panleWidth;
-    GameObject obj;
+    GameObject itemObj;
     bool initOnce = false;
     public int CurrentIndex
     {
@@ -133,22 +133,22 @@ public class ShoeScrollRectHelper : MonoBehaviour, IBeginDragHandler, IEndDragHa
         for (int i = 0; i < equipList.Count; i++)
         {
             // Items come from a pool, so their lock state must always be reset through Init.
-            obj = ResourceManager.Instance.GetObjectFromPool("View/HomeScene/shoe_item", true, 5, typeof(ShoeItemManager), false);
+            itemObj = ResourceManager.Instance.GetObjectFromPool("View/HomeScene/shoe_item", true, 5, typeof(ShoeItemManager), false);
 
-            ShoeItemManager SIM = obj.GetComponent<ShoeItemManager>();
+            ShoeItemManager SIM = itemObj.GetComponent<ShoeItemManager>();
             //change wearShoe icon
-            obj.transform.Find("bgdown/profile").GetComponent<Image>().sprite = ZendaRaData.Instance.spriteCollectionConfig.uiSpriteCollectionDictionary["equip"][equipList[i].iconName[0]];
+            itemObj.transform.Find("bgdown/profile").GetComponent<Image>().sprite = ZendaRaData.Instance.spriteCollectionConfig.uiSpriteCollectionDictionary["equip"][equipList[i].iconName[0]];
             //change size to original png
-            obj.transform.Find("bgdown/profile").GetComponent<Image>().SetNativeSize();
-            obj.transform.Find("name").GetComponent<Text>().text = equipList[i].name;
-            obj.transform.SetParent(contentRt, false);
+            itemObj.transform.Find("bgdown/profile").GetComponent<Image>().SetNativeSize();
+            itemObj.transform.Find("name").GetComponent<Text>().text = equipList[i].name;
+            itemObj.transform.SetParent(contentRt, false);
             // Item i sits at i * spacing + edge spacing, which is the panel x at which it is
             // centred.
-            obj.transform.localPosition = new Vector3(i * itemSpacing + itemEdgeSpacing, 20, 0);
-            obj.transform.localScale = Vector3.one * baseScale;
-            obj.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, baseRotateZ));
+            itemObj.transform.localPosition = new Vector3(i * itemSpacing + itemEdgeSpacing, 20, 0);
+            itemObj.transform.localScale = Vector3.one * baseScale;
+            itemObj.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, baseRotateZ));
             SIM.Init(equipList[i].Own);
-            itemList.Add(obj);
+            itemList.Add(itemObj);
         }
     }
 

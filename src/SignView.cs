@@ -27,7 +27,7 @@ public class SignView : BaseView
     {
         base.InitOnce(context);
         GetElements();
-        SetActive();
+        AddDayListeners();
 
 
     }
@@ -35,7 +35,7 @@ public class SignView : BaseView
     /// Every day button pays the reward for the next period (ContinuePeriods + 1, wrapped to
     /// seven), whichever button was pressed.
     /// </summary>
-    void SetActive()
+    void AddDayListeners()
     {
         day1.onClick.RemoveAllListeners();
         day2.onClick.RemoveAllListeners();

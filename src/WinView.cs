@@ -151,10 +151,10 @@ public class WinView : BaseView
         }
 
         // Only a stored high score above zero is submitted.
-        int currentScore = PlayerPrefs.GetInt("HighScore",0);
-        if (currentScore > 0)
+        int highScore = PlayerPrefs.GetInt("HighScore",0);
+        if (highScore > 0)
         {
-            PluginManager.Instance.SubmitScore(currentScore);
+            PluginManager.Instance.SubmitScore(highScore);
         }
 
         PluginManager.Instance.RequestInterstitial(AdsPosition.GameMiddle);

@@ -18,13 +18,13 @@ namespace ZendaRa
             Instance = this;
         }
 
-        private void LoadEventSuccess(LoadEvenetType obj)
+        private void LoadEventSuccess(LoadEvenetType loadEvent)
         {
-            if (obj == LoadEvenetType.SUCCESS)
+            if (loadEvent == LoadEvenetType.SUCCESS)
             {
                 Init();
             }
-            else if (LoadEvenetType.NETWORK_TIMEOUT == obj)
+            else if (LoadEvenetType.NETWORK_TIMEOUT == loadEvent)
             {
             }
         }

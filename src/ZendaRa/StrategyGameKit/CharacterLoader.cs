@@ -225,10 +225,10 @@ namespace ZendaRa.StrategyGameKit
 		{
 			// The skin name is the first iconName of the first item equipped in profile "0".
 			var equipId = GameData.Instance.profileDictionary["0"].EquipId[0];
-			var skeletonAnimationEffect = player.transform.FindDeepChild("Skeleton").GetComponent<SkeletonAnimation>();
-			skeletonAnimationEffect.Skeleton.SetSkin(GameData.Instance.equipDataDictionary[equipId].iconName[0]);
-			skeletonAnimationEffect.Skeleton.SetSlotsToSetupPose();
-			skeletonAnimationEffect.AnimationState.Apply(skeletonAnimationEffect.Skeleton);
+			var skeletonAnimation = player.transform.FindDeepChild("Skeleton").GetComponent<SkeletonAnimation>();
+			skeletonAnimation.Skeleton.SetSkin(GameData.Instance.equipDataDictionary[equipId].iconName[0]);
+			skeletonAnimation.Skeleton.SetSlotsToSetupPose();
+			skeletonAnimation.AnimationState.Apply(skeletonAnimation.Skeleton);
 		}
 
 		/// <summary>

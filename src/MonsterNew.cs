@@ -276,7 +276,7 @@ public class MonsterNew : MonoBehaviour
                                 GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
                                 // The prefab must carry a MonsterTeam component. If the load
                                 // fails, this line throws.
-                                MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
+                                MonsterTeam monsterTeam = UnityEngine.Object.Instantiate(teamPrefab).GetComponent<MonsterTeam>();
                                 monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                                 monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                                 monsterTeam.Init();
@@ -323,7 +323,7 @@ public class MonsterNew : MonoBehaviour
                                     {
                                         transform.gameObject.SetActive(false);
                                         GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
-                                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
+                                        MonsterTeam monsterTeam = UnityEngine.Object.Instantiate(teamPrefab).GetComponent<MonsterTeam>();
                                         monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                                         monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                                         monsterTeam.Init();
@@ -384,7 +384,7 @@ public class MonsterNew : MonoBehaviour
                                     {
                                         transform.gameObject.SetActive(false);
                                         GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
-                                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
+                                        MonsterTeam monsterTeam = UnityEngine.Object.Instantiate(teamPrefab).GetComponent<MonsterTeam>();
                                         monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                                         monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                                         monsterTeam.Init();
@@ -448,7 +448,7 @@ public class MonsterNew : MonoBehaviour
                     {
                         transform.gameObject.SetActive(false);
                         GameObject teamPrefab = Resources.Load("Prefab/Character/Mx-100") as GameObject;
-                        MonsterTeam monsterTeam = (UnityEngine.Object.Instantiate((UnityEngine.Object)teamPrefab) as GameObject).GetComponent<MonsterTeam>();
+                        MonsterTeam monsterTeam = UnityEngine.Object.Instantiate(teamPrefab).GetComponent<MonsterTeam>();
                         monsterTeam.transform.localScale = UnityEngine.Vector3.one * 0.9f;
                         monsterTeam.transform.localPosition = new Vector3(5.6f, -0.6f, 0);
                         // This branch does not set playerTeam, unlike MoveOriginal.
@@ -745,7 +745,7 @@ public class MonsterNew : MonoBehaviour
     /// </summary>
     public void SwitchDirection(int direction)
     {
-        Skeleton.localScale = new Vector3(Skeleton.localScale.x * (float)direction, Skeleton.localScale.y, 1f);
+        Skeleton.localScale = new Vector3(Skeleton.localScale.x * direction, Skeleton.localScale.y, 1f);
     }
 
     private void recoverSpeed()

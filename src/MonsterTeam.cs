@@ -98,7 +98,7 @@ public class MonsterTeam : MonoBehaviour
 
     public void SwitchDirection(int direction)
     {
-        Skeleton.localScale = new Vector3(Skeleton.localScale.x * (float)direction, Skeleton.localScale.y, 1f);
+        Skeleton.localScale = new Vector3(Skeleton.localScale.x * direction, Skeleton.localScale.y, 1f);
     }
 
     public void StopMove()

@@ -43,7 +43,7 @@ public class PhysicalDamage : MonoBehaviour
 			}
 			// The int overload gives a force of 350..599, applied along (1,1) so the body goes up
 			// and to the right.
-			this.randomValue = (float)UnityEngine.Random.Range(350, 600);
+			this.randomValue = UnityEngine.Random.Range(350, 600);
 			info.Collider2D.attachedRigidbody.AddForce(Vector2.one * this.randomValue);
 			// Gravity comes back after 0.05 s, which keeps the push short.
 			base.Invoke("CloseRagdoll", 0.05f);

@@ -195,7 +195,6 @@ public class SettingView : BaseView
     /// </summary>
     private T findComponentInChildren<T>(string path)
     {
-        Transform trans = this.transform.Find(path);
         return this.transform.Find(path).GetComponent<T>();
     }
 

@@ -74,8 +74,6 @@ public class TextSpacing : BaseMeshEffect
         List<UIVertex> vertexlist = new List<UIVertex> () ;
         
         vh.GetUIVertexStream (vertexlist);
-        /*get all the triangle indexes*/
-        int count = vh.currentIndexCount;
         /*text info*/
         string [] str = m_Text.text.Split('\n');
        

@@ -139,11 +139,6 @@ namespace UnityEngine.UI
             get { return verts.Count; }
         }
 
-        public int currentIndexCount
-        {
-            get { return verts.Count / 4 * 6; }
-        }
-
         public void GetUIVertexStream(List<UIVertex> stream)
         {
             stream.Clear();

@@ -26,13 +26,13 @@ public class DeathMovement_Common : ZendaRa.StrategyGameKit.DeathMovement
     {
         get
         {
-            // Cause 1 plays the melee1 animation; it is checked first, so it wins over every other
-            // rule.
-            if (deathCause == 1)
+            // An execution death plays the melee1 animation; it is checked first, so it wins over every
+            // other rule.
+            if (deathCause == DeadCause.ByExecute)
             {
                 return ZendaRa.StrategyGameKit.AnimationState.melee1;
             }
-            // Monsters not killed by cause 1 keep idle0 and rely on ragdoll or pure animation for
+            // Monsters not killed by execution keep idle0 and rely on ragdoll or pure animation for
             // the death look.
             if (character is Monster)
             {
@@ -115,7 +115,7 @@ public class DeathMovement_Common : ZendaRa.StrategyGameKit.DeathMovement
         {
             case DeathType.PhysicalMixAnimation:
                 {
-                    if (deathCause != 1)
+                    if (deathCause != DeadCause.ByExecute)
                     {
                         character.ColliderController.RagdollSwitch(true);
                         if (DamageInfo != null)
@@ -129,7 +129,7 @@ public class DeathMovement_Common : ZendaRa.StrategyGameKit.DeathMovement
                     }
                     else
                     {
-                        // For a cause 1 death the ragdoll waits until the melee1 clip has
+                        // For an execution death the ragdoll waits until the melee1 clip has
                         // finished.
                         Invoke("RagdollSwitch", this.character.AnimationBridge.animator.GetClipLength("melee1"));
                     }
@@ -166,7 +166,7 @@ public class DeathMovement_Common : ZendaRa.StrategyGameKit.DeathMovement
 
             case DeathType.PurePhysical:
                 {
-					if (deathCause != 1)
+					if (deathCause != DeadCause.ByExecute)
 					{
 						character.ColliderController.RagdollSwitch(true);
 						if (DamageInfo != null)

@@ -133,7 +133,7 @@ public class DeathMovement_Common : ZendaRa.StrategyGameKit.DeathMovement
                         // finished.
                         Invoke("RagdollSwitch", this.character.AnimationBridge.animator.GetClipLength("melee1"));
                     }
-                    var deathEffect = ZendaRa.Singleton<ParticleManager>.Instance.PlayEffect(this.character.CharacterData.DeathSpecialEffect, this.character.PointController.GetPoint("AimPoint").position);
+                    ZendaRa.Singleton<ParticleManager>.Instance.PlayEffect(this.character.CharacterData.DeathSpecialEffect, this.character.PointController.GetPoint("AimPoint").position);
                     // Bodies turn static at 7 seconds and go back to the pool at 8, so the pool
                     // return always comes after BeStatic.
                     this.character.ColliderController.Invoke("BeStatic", 7.0f);

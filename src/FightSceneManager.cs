@@ -85,12 +85,12 @@ public class FightSceneManager : MonoBehaviour
         }
    
     }
-    void LoadEventSuccess(LoadEvenetType eventType)
+    void LoadEventSuccess(LoadEvenetType loadEvent)
     {
-        if (eventType==LoadEvenetType.COMPLETE)
+        if (loadEvent==LoadEvenetType.COMPLETE)
         {
             Init();
-        }else if (eventType==LoadEvenetType.NETWORK_TIMEOUT)
+        }else if (loadEvent==LoadEvenetType.NETWORK_TIMEOUT)
         {
         }
     }
